@@ -1,4 +1,7 @@
+extern alias Runtime;
 using System.ComponentModel;
+using ToneVolume = Runtime::Intermec.Device.Audio.Tone.VOLUME;
+using PolyToneVolume = Runtime::Intermec.Device.Audio.PolyTone.VOLUME;
 
 namespace Intermec.Device.Audio
 {

@@ -290,7 +290,7 @@ namespace Intermec.Device.Audio
                     // test.
                     if ((Tones[j].GetType() == typeof(int))
                             && (Tones[j+1].GetType() == typeof(int))
-                            && (Tones[j+2].GetType() == typeof(Tone.VOLUME)))
+                            && (Tones[j+2].GetType() == typeof(Tone.VOLUME) || Tones[j+2].GetType() == typeof(int)))
                     {
                         ToneList[TnCntr] = new Tone((int)Tones[j], (int)Tones[1 + j], (int)Tones[2 + j], 0);
                     }

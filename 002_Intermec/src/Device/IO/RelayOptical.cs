@@ -682,6 +682,7 @@ namespace Intermec.Device.IO
             // We have to create a Form object to invoke events up through the common
             // language runtime- Forms on the UI thread.  				
             FormsCtrl = new Control();
+            IntPtr handle = FormsCtrl.Handle; // the worker threads' Invoke needs the handle now
 			
 			FileInfo fileinfo = new FileInfo ("\\windows\\ITCRelayOptical.dll");
 			if (!fileinfo.Exists)
