@@ -1,5 +1,7 @@
+extern alias Runtime;
 using System.ComponentModel;
 using Microsoft.CompactFramework.Design;
+using PolyToneVolume = Runtime::Honeywell.Mobility.Device.Audio.PolyTone.VOLUME;
 
 namespace Honeywell.Mobility.Device.Audio
 {

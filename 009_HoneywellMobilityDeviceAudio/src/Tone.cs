@@ -1,5 +1,7 @@
+extern alias Runtime;
 using System.ComponentModel;
 using Microsoft.CompactFramework.Design;
+using ToneVolume = Runtime::Honeywell.Mobility.Device.Audio.Tone.VOLUME;
 
 namespace Honeywell.Mobility.Device.Audio
 {

@@ -39,3 +39,24 @@ int ITCAudioPlayTone(int pitch, int duration, int volume)
     stub_sleep_ms(duration);
     return ITC_SUCCESS;
 }
+
+/* User LEDs: the device has the green (12) and the red (13) one; each keeps its active period and
+   blink rate. */
+static unsigned char led_period[2], led_blink[2];
+
+int ITCLEDGetControl(int led, unsigned char *period, unsigned char *blink)
+{
+    if (led < 12 || led > 13) return ITC_ERROR;
+    *period = led_period[led - 12];
+    *blink = led_blink[led - 12];
+    return ITC_SUCCESS;
+}
+
+int ITCLEDSetControl(int led, unsigned char period, unsigned char blink)
+{
+    if (led < 12 || led > 13) return ITC_ERROR;
+    led_period[led - 12] = period;
+    led_blink[led - 12] = blink;
+    stub_log("leds.log", "%d %d %d", led, period, blink);
+    return ITC_SUCCESS;
+}

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 
 using Honeywell.Mobility;
+using Intermec.Device.Audio;
 
 
 namespace Honeywell.Mobility.Device.Audio

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Honeywell.Mobility;
+using Intermec.Device.Audio;
 
 
 
