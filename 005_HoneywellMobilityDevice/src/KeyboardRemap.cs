@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Microsoft.WindowsCE.Forms;
+using Intermec.Device;
 using Microsoft.CompactFramework.Design;
 
 namespace Honeywell.Mobility.Device

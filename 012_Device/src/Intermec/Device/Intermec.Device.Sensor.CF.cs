@@ -344,11 +344,12 @@ namespace Intermec.Device
             // the event processor are set up. The flag is 1 for asynchronous mode and 0 for
             // synchronous mode.
             GSLwrapper.retvals RetVal = GSLwrapper.InitSensorFunctions(EnableAsynchronous ? 1 : 0) ;
-            if ( RetVal != GSLwrapper.retvals.GSL_OK )
+            if ( RetVal != GSLwrapper.retvals.GSL_NO_ERROR )
             {
                 throw new SensorException( "Sensor Exception " + RetVal.ToString()) ;
             }
             OwnerCtrl = CallingForm ;
+            IntPtr OwnerHandle = CallingForm == null ? IntPtr.Zero : CallingForm.Handle ; // the event thread's Invoke needs it
             // The fire delegates exist only in asynchronous mode. In synchronous mode they stay
             // null.
             if ( EnableAsynchronous )
@@ -429,7 +430,7 @@ namespace Intermec.Device
                 // This is a fresh read on each property access. Only GSL_OK yields data; any other
                 // status throws SensorException with the status name.
                 GSLwrapper.retvals RetVal = GSLwrapper.ITCGetCompass( ref Heading, ref MagneticFieldStrength );
-                if ( RetVal ==  GSLwrapper.retvals.GSL_OK )
+                if ( RetVal ==  GSLwrapper.retvals.GSL_NO_ERROR )
                 {
                     return new CompassData(Heading, MagneticFieldStrength) ;
                 }
@@ -456,7 +457,7 @@ namespace Intermec.Device
                 // This is a fresh read on each property access. Only GSL_OK yields data; any other
                 // status throws SensorException with the status name.
                 GSLwrapper.retvals RetVal = GSLwrapper.ITCGetOrientation( ref Roll, ref Pitch, ref Yaw );
-                if ( RetVal ==  GSLwrapper.retvals.GSL_OK )
+                if ( RetVal ==  GSLwrapper.retvals.GSL_NO_ERROR )
                 {
                     return new OrientationData( Pitch, Roll, Yaw ) ;
                 }
@@ -483,7 +484,7 @@ namespace Intermec.Device
                 // This is a fresh read on each property access. Only GSL_OK yields data; any other
                 // status throws SensorException with the status name.
                 GSLwrapper.retvals RetVal = GSLwrapper.ITCGetAcceleration( ref GForceX, ref GForceY, ref GForceZ ) ;
-                if( RetVal == GSLwrapper.retvals.GSL_OK )
+                if( RetVal == GSLwrapper.retvals.GSL_NO_ERROR )
                 {
                     return new AccelerationData( GForceX, GForceY, GForceZ ) ;
                 }
