@@ -42,3 +42,13 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    internal static partial class Feed
+    {
+        /// <summary>Appends lines to the scanner stand-in's feed, as a scan on the device would.</summary>
+        internal static void Scanner(params string[] lines) =>
+            System.IO.File.AppendAllText(System.IO.Path.Combine(Stubs.Dir, "scanner.in"), string.Join("\n", lines) + "\n");
+    }
+}

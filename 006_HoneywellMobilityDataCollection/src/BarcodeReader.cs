@@ -9,7 +9,7 @@ namespace Honeywell.Mobility.DataCollection
 	/// Managed barcode reader wrapper.
 	/// </summary>                                                    
 
-    public class BarcodeReader : Component
+    public partial class BarcodeReader : Component
     {
         #region Variables
         #region Constants
@@ -56,16 +56,6 @@ namespace Honeywell.Mobility.DataCollection
         private bool postReadStatus;
         private bool scannerEanbleStatus;
         
-        /// <summary> Structure for getting the individual  ports on the device</summary>
-        public struct PortInfo
-        {
-            public int PortId;
-            public string PortName;           
-            public string PortDeviceType;
-            public int PortStateId;
-            public string PortStateName;
-        }
-
         /// <summary> States a port can be set to</summary>
         public enum PortState
         {
@@ -134,6 +124,7 @@ namespace Honeywell.Mobility.DataCollection
         /// <param name="inputbufferSize">The buffer size to be allocated. The minimum size is maximum barcode size</param>
         private void BarcodeInit(string inputDeviceName, UInt32 inputbufferSize)
         {
+            IntPtr ctrlHandle = bcrFormsCtrl.Handle; // the worker thread's Invoke needs the handle now
             // The checks below only record a code in MyHelper.BCResult; they never stop the open
             // from being attempted.
             int retBCResult = -1;
@@ -600,7 +591,7 @@ namespace Honeywell.Mobility.DataCollection
             // here; the native call still runs.
             if (portState > 3 || portState < 1)
             {
-                MyHelper.TestValues(portID, 1, 3, "SetPortState");
+                MyHelper.TestValues(portState, 1, 3, "SetPortState");
             }
 
             int retBCResult = -1;

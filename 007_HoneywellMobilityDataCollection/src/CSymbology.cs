@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Microsoft.CompactFramework.Build.Tasks;
 namespace Honeywell.Mobility.DataCollection
 {
     public partial class CSymbology : Component
