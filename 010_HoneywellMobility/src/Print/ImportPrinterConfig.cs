@@ -193,7 +193,7 @@ namespace Honeywell.Mobility.Print
                                         break;
 
                                     case "IPPORT":
-                                        portSet.Port.Put(xtrReader.Value);
+                                        portSet.IPPort.Put(xtrReader.Value);
                                         break;
 
                                     case "IPMAXWRITESIZE":

@@ -377,9 +377,8 @@ namespace Honeywell.Mobility.Print
 
 			if (((FileName.IndexOf('\\') < 0)) && ((FileName.IndexOf(":") < 0)))
 			{
-				fullname = (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\") + FileName;
-				// CodeBase is a URI. After GetDirectoryName it can keep a "file:\" prefix, which
-				// is six characters and is stripped here.
+				fullname = (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\") + FileName;
+				// Location is a plain path; a "file:\" prefix, six characters, is still stripped here.
 				if (fullname.StartsWith("file:\\"))
 				{
 					fullname = fullname.Substring(6);
@@ -413,9 +412,9 @@ namespace Honeywell.Mobility.Print
 			}
 			catch (Exception E)
 			{
-				// Any LinePrinterException from the engine is reported as an invalid configuration
-				// file. Everything else becomes a system error that wraps the original.
-				if (E is LinePrinterException)
+				// Any CommunicationEngineException from the engine is reported as an invalid
+				// configuration file. Everything else becomes a system error that wraps the original.
+				if (E is CommunicationEngineException)
 					throw new LinePrinterException(LinePrinterException.ErrorTypes.CONFIG_ERROR,
 						-2147220222 /*E_PRN_INVALID_CONFIG*/,
 						MethodIdentification.EnumeratePrinters, "Unknown", "Invalid XML config file."
@@ -559,7 +558,7 @@ namespace Honeywell.Mobility.Print
 						{
 							// For Wi-Fi, the string is an IP address and the number is the IP
 							// port. Either one can be given alone.
-							if (portStr!=null)
+							if (portStr!=null && portStr.Length>0)
 							{
 								CommEng.portSettings.IPAddress.Put(portStr);
 							}
@@ -2576,10 +2575,10 @@ namespace Honeywell.Mobility.Print
                     OperatingSystem osInfo = Environment.OSVersion;
                     PlatformID os = osInfo.Platform;
 
-                    // Anything other than Windows CE counts as design mode, and no engine is
-                    // created, so designer hosts never reach the device. CommunicationSetup then
-                    // fails with "ComEng Creation Error".
-                    if (os != PlatformID.WinCE)
+                    // Anything other than Windows CE, or Mono on Unix standing in for the device,
+                    // counts as design mode, and no engine is created, so designer hosts never
+                    // reach the device. CommunicationSetup then fails with "ComEng Creation Error".
+                    if (os != PlatformID.WinCE && os != PlatformID.Unix)
                     {
                         // Do not try to construct in regular .NET framework.
                         IsInDesignMode = true;
