@@ -30,3 +30,63 @@ unsigned FormatMessageW(unsigned flags, void *source, unsigned code, unsigned la
     errno = 317; /* ERROR_MR_MID_NOT_FOUND */
     return 0;
 }
+
+/* SPI_GETOEMINFO (0x102): the device's OEM text, from the state file oem_info, into a UTF-16
+   buffer of size characters. */
+int SystemParametersInfoW(unsigned action, unsigned size, unsigned short *buf, unsigned winini)
+{
+    char path[4096], oem[256] = "Handheld Device";
+    unsigned i, n;
+    FILE *f;
+    (void)winini;
+    if (action != 0x102 || !buf) { errno = 87; return 0; }
+    if ((f = fopen(stub_path("oem_info", path, sizeof path), "r"))) {
+        if (!fgets(oem, sizeof oem, f)) oem[0] = 0;
+        fclose(f);
+        oem[strcspn(oem, "\r\n")] = 0;
+    }
+    n = (unsigned)strlen(oem);
+    if (n >= size) { errno = 122; return 0; }
+    for (i = 0; i <= n; i++) buf[i] = (unsigned char)oem[i];
+    errno = 0;
+    return 1;
+}
+
+/* The window is the host's to show; the request is recorded in windows.log. */
+int ShowWindow(void *hwnd, int cmd)
+{
+    stub_log("windows.log", "show %p %d", hwnd, cmd);
+    return 1;
+}
+
+/* Key input: each press and release is recorded in keys.log as "down 0x72" / "up 0x72". */
+void keybd_event(unsigned char vk, unsigned char scan, unsigned flags, unsigned extra)
+{
+    (void)scan; (void)extra;
+    stub_log("keys.log", "%s 0x%02x", flags & 2 ? "up" : "down", vk);
+}
+
+typedef struct {
+    unsigned char ACLineStatus, BatteryFlag, BatteryLifePercent, Reserved1;
+    unsigned BatteryLifeTime, BatteryFullLifeTime;
+    unsigned char Reserved2, BackupBatteryFlag, BackupBatteryLifePercent, Reserved3;
+    unsigned BackupBatteryLifeTime, BackupBatteryFullLifeTime;
+} SYSTEM_POWER_STATUS_EX;
+
+/* Docked (the state file docked holds 1) means on AC power and charging; otherwise on a high
+   battery. */
+int GetSystemPowerStatusEx(SYSTEM_POWER_STATUS_EX *status, int update)
+{
+    int docked = stub_read_int("docked", 0) != 0;
+    (void)update;
+    memset(status, 0, sizeof *status);
+    status->ACLineStatus = (unsigned char)docked;
+    status->BatteryFlag = docked ? 8 : 1;
+    status->BatteryLifePercent = 80;
+    status->BatteryLifeTime = status->BatteryFullLifeTime = 0xFFFFFFFF;
+    status->BackupBatteryFlag = 1;
+    status->BackupBatteryLifePercent = 100;
+    status->BackupBatteryLifeTime = status->BackupBatteryFullLifeTime = 0xFFFFFFFF;
+    errno = 0;
+    return 1;
+}

@@ -311,6 +311,7 @@ namespace SerialPushToTalk
 		public FormPushToTalk()
 		{			
 			InitializeComponent();
+            CreateHandle(); // IsUnitDocked's Invoke below needs the handle now
 
             // On the CN51 the tabs are docked to the left.
             if (Program.ThisDevice == Program.Device.CN51)
@@ -1124,8 +1125,8 @@ namespace SerialPushToTalk
 
         public string GetCurrentDirectory()
         {
-            // CodeBase is the executable's path, and its folder is returned.
-            String exeFullName = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
+            // Location is the executable's path, and its folder is returned.
+            String exeFullName = System.Reflection.Assembly.GetExecutingAssembly().Location;
             return Path.GetDirectoryName(exeFullName);
         }
 
