@@ -26,6 +26,7 @@ namespace Tests
             Stubs.Reset();
             Stubs.Set("docked", docked ? 1 : 0);
             if (File.Exists(WatchFile)) File.Delete(WatchFile);
+            File.Delete("/dev/ttyUSBPTTtest");                          // a link an earlier dock left
             socat = Process.Start(new ProcessStartInfo("socat",
                 "pty,raw,echo=0,link=/dev/ttyUSBPTTtest pty,raw,echo=0,link=" + dock) { UseShellExecute = false });
             Assert.True(SpinWait.SpinUntil(() => File.Exists(dock) && File.Exists("/dev/ttyUSBPTTtest"), 5000));
@@ -104,8 +105,7 @@ namespace Tests
             form = new FormPushToTalk();
             Assert.Equal("Ready", Text("labelDockStatus"));
             Stubs.Set("docked", 0);
-            Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "Unit removed from dock", 6000));
-            Assert.Equal("N/A", Text("labelPptTalkStatus"));
+            Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "Unit removed from dock" && Text("labelPptTalkStatus") == "N/A", 6000));
             Stubs.Set("docked", 1);
             Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "Ready", 6000));
         }
@@ -115,6 +115,8 @@ namespace Tests
         {
             Dock(true);
             form = new FormPushToTalk();
+            // The port monitor's first round reports the dock; after it the screen is the data's.
+            Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "Unit is docked"));
             SendFromDock("+PTT=P\r\n");
             Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "TALK"));
             SendFromDock("AT\r\n+PTT=R\r\n");

@@ -1,6 +1,6 @@
 /* Stand-in for the device's key-remapping driver, KBDTools.CPL.
    Keeps a current and a default key table for each keyboard (0-9) and plane (0 Normal, 1 Orange,
-   2 Green): entries (type, attributes, modifiers, value) by HID page and usage. The current tables
+   2 Green, 3): entries (type, attributes, modifiers, value) by HID page and usage. The current tables
    last across processes in the state file kbdtools.keys; the keyboards present are the bits of
    the state file keyboards (default 1: keyboard 0 only). Exports write, and imports read, the XML
    form that 013 annotates: a Plane group per plane with Key elements (Page, Usage, Value and the
@@ -32,12 +32,14 @@ static const struct { const char *name; int field, bit; } FLAGS[] = {
     { "StickyOnce", 2, 0x01 }, { "StickyPersist", 2, 0x02 }, { "StickyLock", 2, 0x04 },
     { "LED1", 2, 0x10 }, { "LED2", 2, 0x20 }, { "LED3", 2, 0x40 },
 };
-static const char *PLANE_NAMES[] = { "Normal", "Orange", "Green" };
+static const char *PLANE_NAMES[] = { "Normal", "Orange", "Green", "Plane4" };
 
 static int *flag_field(KEY *k, int field) { return field == 0 ? &k->type : field == 1 ? &k->attr : &k->mod; }
 
-static int fail(int code) { errno = code; return 0; }
-static int ok(void) { errno = 0; return 1; }
+/* Every entry point returns 0 on success or the error code, which errno (Mono's last Win32 error)
+   also holds. */
+static int fail(int code) { errno = code; return code; }
+static int ok(void) { errno = 0; return 0; }
 
 /* The small default table: on page 7 (keyboard) the letters, digits, Enter, Escape, Backspace,
    Tab and Space send their virtual keys; on the orange plane the digits send F1-F10. */
@@ -109,12 +111,12 @@ static void save(void)
     }
 }
 
-static int done(int result, int code, int changed)
+static int done(int code, int changed)
 {
     if (changed) save();
     if (lockfd >= 0) { close(lockfd); lockfd = -1; }
     errno = code;
-    return result;
+    return code;
 }
 
 static int present(int kbd) { return kbd >= 0 && kbd < 10 && (stub_read_int("keyboards", 1) >> kbd & 1); }
@@ -123,7 +125,7 @@ static int present(int kbd) { return kbd >= 0 && kbd < 10 && (stub_read_int("key
 static int check(int kbd, int plane)
 {
     if (!present(kbd)) return ERROR_DEVICE_NOT_CONNECTED;
-    if (plane < 0 || plane > 2) return ERROR_INVALID_PARAMETER;
+    if (plane < 0 || plane > 3) return ERROR_INVALID_PARAMETER;
     return 0;
 }
 
@@ -133,21 +135,21 @@ int SetKeyEx(unsigned char kbd, unsigned char plane, unsigned char page, unsigne
     KEY *k;
     int err;
     load();
-    if ((err = check(kbd, plane))) return done(0, err, 0);
+    if ((err = check(kbd, plane))) return done(err, 0);
     if (!(k = find(keys, nkeys, kbd, plane, page, usage))) {
-        if (nkeys >= MAXKEYS) return done(0, ERROR_INSUFFICIENT_BUFFER, 0);
+        if (nkeys >= MAXKEYS) return done(ERROR_INSUFFICIENT_BUFFER, 0);
         k = &keys[nkeys++];
     }
     *k = (KEY){ kbd, plane, page, usage, type, attr, mod, value };
-    return done(1, 0, 1);
+    return done(0, 1);
 }
 
 static int get_key(KEY *k, int err, unsigned char *type, unsigned char *attr, unsigned char *mod, unsigned char *value)
 {
     if (!err && !k) err = ERROR_NOT_FOUND;
-    if (err) return done(0, err, 0);
+    if (err) return done(err, 0);
     *type = k->type; *attr = k->attr; *mod = k->mod; *value = k->value;
-    return done(1, 0, 0);
+    return done(0, 0);
 }
 
 int GetKeyEx(unsigned char kbd, unsigned char plane, unsigned char page, unsigned char usage,
@@ -168,7 +170,7 @@ static int exists(unsigned char kbd, unsigned char plane, KEY *k, int *result)
 {
     int err = check(kbd, plane);
     if (!err) *result = k != NULL;
-    return done(!err, err, 0);
+    return done(err, 0);
 }
 
 int KeyExistsEx(unsigned char kbd, unsigned char plane, unsigned char page, unsigned char usage, int *result)
@@ -189,10 +191,10 @@ int DisableKeyEx(unsigned char kbd, unsigned char plane, unsigned char page, uns
     KEY *k;
     int err;
     load();
-    if ((err = check(kbd, plane))) return done(0, err, 0);
-    if (!(k = find(keys, nkeys, kbd, plane, page, usage))) return done(0, ERROR_NOT_FOUND, 0);
+    if ((err = check(kbd, plane))) return done(err, 0);
+    if (!(k = find(keys, nkeys, kbd, plane, page, usage))) return done(ERROR_NOT_FOUND, 0);
     k->type = 0; k->attr = 0x10; k->mod = 0; k->value = 0;
-    return done(1, 0, 1);
+    return done(0, 1);
 }
 
 int ResetKeyEx(unsigned char kbd, unsigned char plane, unsigned char page, unsigned char usage)
@@ -200,12 +202,12 @@ int ResetKeyEx(unsigned char kbd, unsigned char plane, unsigned char page, unsig
     KEY *k, *d;
     int err;
     load();
-    if ((err = check(kbd, plane))) return done(0, err, 0);
+    if ((err = check(kbd, plane))) return done(err, 0);
     k = find(keys, nkeys, kbd, plane, page, usage);
     d = find_default(plane, page, usage);
     if (k && d) { *k = *d; k->kbd = kbd; }
     else if (k) *k = keys[--nkeys]; /* a key the defaults do not have goes */
-    return done(1, 0, 1);
+    return done(0, 1);
 }
 
 int ResetAll(void)
@@ -213,7 +215,7 @@ int ResetAll(void)
     int kbd;
     load();
     for (kbd = 0; kbd < 10; kbd++) reset_keyboard(kbd);
-    return done(1, 0, 1);
+    return done(0, 1);
 }
 
 /* Writes the XML of one keyboard's table (only the keys that differ from the defaults, unless
@@ -227,7 +229,7 @@ static char *export_xml(int kbd, int all)
     int n = all ? ndefaults : nkeys;
     out[0] = 0;
 #define PUT(...) do { if (size - used < 512) out = realloc(out, size *= 2); used += snprintf(out + used, size - used, __VA_ARGS__); } while (0)
-    for (plane = 0; plane < 3; plane++) {
+    for (plane = 0; plane < 4; plane++) {
         int opened = 0;
         for (i = 0; i < n; i++) {
             KEY *k = &table[i], *d;
@@ -262,21 +264,21 @@ static int export_keys(int kbd, const char *file, char *buf, int *len, int all)
     int n, err;
     FILE *f;
     load();
-    if ((err = check(kbd, 0))) return done(0, err, 0);
+    if ((err = check(kbd, 0))) return done(err, 0);
     xml = export_xml(kbd, all);
     n = (int)strlen(xml);
     if (file) {
         to_path(file, path, sizeof path);
-        if (!(f = fopen(path, "w"))) { free(xml); return done(0, errno ? errno : ERROR_FILE_NOT_FOUND, 0); }
+        if (!(f = fopen(path, "w"))) { free(xml); return done(ERROR_FILE_NOT_FOUND, 0); }
         fputs(xml, f);
         fclose(f);
     } else if (buf) {
-        if (*len <= n) { free(xml); *len = n; return done(0, ERROR_INSUFFICIENT_BUFFER, 0); }
+        if (*len <= n) { free(xml); *len = n; return done(ERROR_INSUFFICIENT_BUFFER, 0); }
         memcpy(buf, xml, n + 1);
     }
     *len = n;
     free(xml);
-    return done(1, 0, 0);
+    return done(0, 0);
 }
 
 int ExportKeysEx(unsigned char kbd, const char *file, char *buf, int *len) { return export_keys(kbd, file, buf, len, 0); }
@@ -305,7 +307,7 @@ static int import_xml(int kbd, const char *xml)
         if (!(end = strchr(p, '>'))) break;
         if (!strncmp(p, "<Plane", 6)) {
             plane = attribute(p, end, "Number");
-            if (plane < 0 || plane > 2) return ERROR_INVALID_PARAMETER;
+            if (plane < 0 || plane > 3) return ERROR_INVALID_PARAMETER;
         } else if (!strncmp(p, "<Key", 4) && isspace((unsigned char)p[4])) {
             KEY k = { kbd, plane, attribute(p, end, "Page"), attribute(p, end, "Usage"), 0, 0, 0, attribute(p, end, "Value") };
             KEY *slot;
@@ -332,12 +334,12 @@ int ImportKeysEx(unsigned char kbd, const char *str, int additive)
     int err;
     FILE *f;
     load();
-    if ((err = check(kbd, 0))) return done(0, err, 0);
+    if ((err = check(kbd, 0))) return done(err, 0);
     while (isspace((unsigned char)*s)) s++;
     if (*s && *s != '<') {
         long size;
         to_path(s, path, sizeof path);
-        if (!(f = fopen(path, "r"))) return done(0, ERROR_FILE_NOT_FOUND, 0);
+        if (!(f = fopen(path, "r"))) return done(ERROR_FILE_NOT_FOUND, 0);
         fseek(f, 0, SEEK_END);
         size = ftell(f);
         rewind(f);
@@ -349,8 +351,8 @@ int ImportKeysEx(unsigned char kbd, const char *str, int additive)
     if (!additive) reset_keyboard(kbd);
     err = import_xml(kbd, s);
     free(text);
-    if (err) return done(0, err, 0);
-    return done(1, 0, 1);
+    if (err) return done(err, 0);
+    return done(0, 1);
 }
 
 int GetKeyboardNotify(int *enabled) { *enabled = stub_read_int("kbd_notify", 0) != 0; return ok(); }
@@ -409,11 +411,28 @@ int GetKeyboardIDExW(unsigned char kbd, unsigned short *buf, unsigned int *len)
     char id[32];
     unsigned int i, n = sizeof id;
     int r = GetKeyboardIDEx(kbd, id, &n);
-    if (!r) return r;
+    if (r) return r;
     if (buf) {
         if (*len < n) { *len = n; return fail(ERROR_INSUFFICIENT_BUFFER); }
         for (i = 0; i < n; i++) buf[i] = (unsigned char)id[i];
     }
     *len = n;
+    return ok();
+}
+
+/* Tells the driver to take up the changed mappings; it counts the signals in kbd_signals. */
+int SignalDriver(void)
+{
+    stub_write_int("kbd_signals", stub_read_int("kbd_signals", 0) + 1);
+    return ok();
+}
+
+/* The device's Windows folder, as a UTF-16 string (its callers declare CharSet.Unicode). */
+int GetWinDir(unsigned short *path)
+{
+    const char *dir = "\\windows";
+    int i;
+    for (i = 0; dir[i]; i++) path[i] = (unsigned char)dir[i];
+    path[i] = 0;
     return ok();
 }

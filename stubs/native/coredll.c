@@ -1,6 +1,10 @@
 /* Stand-in for the device's coredll.dll (also reached as Coredll.dll): the system calls that the
    libraries and programs make. */
 #include "stub.h"
+#include <fcntl.h>
+#include <stdint.h>
+#include <sys/file.h>
+#include <unistd.h>
 
 static const struct { unsigned code; const char *text; } MESSAGES[] = {
     { 0, "The operation completed successfully." },
@@ -87,6 +91,30 @@ int GetSystemPowerStatusEx(SYSTEM_POWER_STATUS_EX *status, int update)
     status->BackupBatteryFlag = 1;
     status->BackupBatteryLifePercent = 100;
     status->BackupBatteryLifeTime = status->BackupBatteryFullLifeTime = 0xFFFFFFFF;
+    errno = 0;
+    return 1;
+}
+
+/* A named mutex that other processes see: a locked file in the state folder. While another
+   holder has it, the handle comes back with ERROR_ALREADY_EXISTS (183). The name arrives as UTF-8
+   (CharSet.Auto under Mono). */
+void *CreateMutexW(void *attributes, int owner, const char *name)
+{
+    char file[300], path[4096], *p;
+    int fd;
+    (void)attributes; (void)owner;
+    snprintf(file, sizeof file, "mutex-%s", name ? name : "");
+    for (p = file; *p; p++) if (*p == '/' || *p == ' ') *p = '_';
+    if ((fd = open(stub_path(file, path, sizeof path), O_CREAT | O_RDWR, 0666)) < 0) { errno = 5; return NULL; }
+    errno = flock(fd, LOCK_EX | LOCK_NB) ? 183 : 0;
+    return (void *)(intptr_t)(fd + 1);
+}
+
+int ReleaseMutex(void *handle)
+{
+    int fd = (int)(intptr_t)handle - 1;
+    if (fd < 0 || flock(fd, LOCK_UN)) { errno = 6; return 0; }
+    close(fd);
     errno = 0;
     return 1;
 }
