@@ -89,7 +89,7 @@ namespace UpdateVisualStudio
                     // Quit closes the IDE instance this tool started, and ReleaseComObject drops
                     // the reference to it. Neither runs if an earlier step throws.
                     dte.Quit();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(dte);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(dte)) System.Runtime.InteropServices.Marshal.ReleaseComObject(dte);
                 }
             }
             catch (Exception e)
@@ -99,6 +99,26 @@ namespace UpdateVisualStudio
 
             MessageFilter.Revoke();
             // ===== END SINGLE THREAD APARTMENT =====
+        }
+
+        /// <summary>
+        /// The class registered for a ProgID. Where the runtime has no COM (Mono), it is read from
+        /// the registry, where a .NET COM server registers its class and assembly.
+        /// </summary>
+        private static Type GetTypeFromProgID(string progID)
+        {
+            try
+            {
+                return Type.GetTypeFromProgID(progID);
+            }
+            catch (NotImplementedException)
+            {
+                using (RegistryKey clsid = Registry.ClassesRoot.OpenSubKey(progID + @"\CLSID"))
+                using (RegistryKey server = clsid == null ? null : Registry.ClassesRoot.OpenSubKey(@"CLSID\" + clsid.GetValue("") + @"\InprocServer32"))
+                {
+                    return server == null ? null : Assembly.LoadFrom(new Uri((string)server.GetValue("CodeBase")).LocalPath).GetType((string)server.GetValue("Class"));
+                }
+            }
         }
 
         /// <summary> 
@@ -114,7 +134,7 @@ namespace UpdateVisualStudio
 
             System.Console.WriteLine("Opening VS Instance");
 
-            modelType = Type.GetTypeFromProgID(VSProgID);
+            modelType = GetTypeFromProgID(VSProgID);
 
             // Visual Studio is not installed - log a message and return.
             if (modelType == null)
@@ -316,7 +336,7 @@ namespace UpdateVisualStudio
 
                 // Visual Studio C++ or Visual C# Express not installed - log a message and return.
                 Type modelType;
-                modelType = Type.GetTypeFromProgID(VCProgID);
+                modelType = GetTypeFromProgID(VCProgID);
                 if (modelType == null)
                 {
                     System.Console.WriteLine("Visual C++ feature not detected, skipping VC++ Directories update.");
@@ -609,12 +629,12 @@ namespace UpdateVisualStudio
                         if (fOptions == 0)
                         {
                             // Compact Framework entries in DesignerMetadata are metadata files.
-                            // Removing the "designermetadata\" folder segment and the
+                            // Removing the "designermetadata\" (or "/") folder segment and the
                             // ".pocketpc.asmmeta" or ".windowsce.asmmeta" suffix yields the path
                             // of the matching assembly one folder up. For example,
                             // "...\designermetadata\honeywell.mobility.x.pocketpc.asmmeta" becomes
                             // "...\honeywell.mobility.x".
-                            szAssemblyPath = System.Text.RegularExpressions.Regex.Replace(szAssemblyName, @"(designermetadata\\)|(\.pocketpc\.asmmeta)|(\.windowsce\.asmmeta)", "");
+                            szAssemblyPath = System.Text.RegularExpressions.Regex.Replace(szAssemblyName, @"(designermetadata[\\/])|(\.pocketpc\.asmmeta)|(\.windowsce\.asmmeta)", "");
                         }
                         else
                         {
