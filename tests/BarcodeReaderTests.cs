@@ -8,6 +8,9 @@ namespace Tests
 {
     public class BarcodeReaderTests
     {
+        // The stand-in follows the feed in the tests' state folder from the start.
+        public BarcodeReaderTests() { Stubs.Reset(); }
+
         [Fact]
         public void OpensAndClosesAScanner()
         {

@@ -80,6 +80,7 @@ namespace Tests
         [Fact]
         public void ListsAndEnablesCapabilities()
         {
+            Stubs.Reset();
             using (var sensor = new Sensor(Sensor.SensorsEnabled.CompassEnabled))
             {
                 var caps = new Sensor.Capability();

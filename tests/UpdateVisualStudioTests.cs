@@ -59,7 +59,7 @@ namespace Tests
         {
             InstallSdk();
             string output = Run();
-            Assert.StartsWith("UpdateVisualStudio v1.0.0.0 - Add SDK components to Visual Studio.\nCopyright (c) Honeywell International Inc.\n", output.Replace("\r", ""));
+            Assert.StartsWith("UpdateVisualStudio v1.0.0.0 - Add SDK components to Visual Studio.\nCopyright (c) the developers of these device libraries\n", output.Replace("\r", ""));
             // Design-time files name their runtime assemblies; each is added once; other vendors' are left out.
             var expected = new[] { "honeywell.mobility.dll", "honeywell.mobility.datacollection.dll", "full/honeywell.mobility.dll" }.Select(f => (sdk + f).ToLower());
             Assert.Equal(expected.OrderBy(p => p), Items().OrderBy(p => p));
