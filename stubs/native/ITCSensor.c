@@ -53,6 +53,8 @@ static float moved(float a, float b, float c, float x, float y, float z)
     return fmaxf(fabsf(a - x), fmaxf(fabsf(b - y), fabsf(c - z)));
 }
 
+static int due(float moved_by, float delta) { return moved_by > 0 && moved_by >= delta; }
+
 static void post(SensorData d)
 {
     if (queued < 64) queue[queued++] = d;
@@ -71,25 +73,19 @@ static void *produce(void *unused)
         r = read_sensors();
         pthread_mutex_lock(&lock);
         if (!running) break;
-        if (enabled[COMPASS]) {
-            float m = fabsf(r.heading - last.heading);
-            if (first || (m > 0 && m >= delta_heading))
-                post((SensorData){ COMPASS, ticks(), r.heading, r.field, 0, 0, 0, 0, 0, 0 });
+        /* A reading is delivered, and becomes the last one, when it moved by at least the delta. */
+        if (first || due(fabsf(r.heading - last.heading), delta_heading)) {
+            if (enabled[COMPASS]) post((SensorData){ COMPASS, ticks(), r.heading, r.field, 0, 0, 0, 0, 0, 0 });
+            last.heading = r.heading; last.field = r.field;
         }
-        if (enabled[ORIENTATION]) {
-            float m = moved(r.pitch, r.roll, r.yaw, last.pitch, last.roll, last.yaw);
-            if (first || (m > 0 && m >= delta_orientation))
-                post((SensorData){ ORIENTATION, ticks(), 0, 0, r.roll, r.pitch, r.yaw, 0, 0, 0 });
+        if (first || due(moved(r.pitch, r.roll, r.yaw, last.pitch, last.roll, last.yaw), delta_orientation)) {
+            if (enabled[ORIENTATION]) post((SensorData){ ORIENTATION, ticks(), 0, 0, r.roll, r.pitch, r.yaw, 0, 0, 0 });
+            last.pitch = r.pitch; last.roll = r.roll; last.yaw = r.yaw;
         }
-        if (enabled[ACCELEROMETER]) {
-            float m = moved(r.gx, r.gy, r.gz, last.gx, last.gy, last.gz);
-            if (first || (m > 0 && m >= delta_acceleration))
-                post((SensorData){ ACCELEROMETER, ticks(), 0, 0, 0, 0, 0, r.gx, r.gy, r.gz });
+        if (first || due(moved(r.gx, r.gy, r.gz, last.gx, last.gy, last.gz), delta_acceleration)) {
+            if (enabled[ACCELEROMETER]) post((SensorData){ ACCELEROMETER, ticks(), 0, 0, 0, 0, 0, r.gx, r.gy, r.gz });
+            last.gx = r.gx; last.gy = r.gy; last.gz = r.gz;
         }
-        /* each sensor's last delivered reading moves only when it was delivered */
-        if (first || fabsf(r.heading - last.heading) >= delta_heading) { last.heading = r.heading; last.field = r.field; }
-        if (first || moved(r.pitch, r.roll, r.yaw, last.pitch, last.roll, last.yaw) >= delta_orientation) { last.pitch = r.pitch; last.roll = r.roll; last.yaw = r.yaw; }
-        if (first || moved(r.gx, r.gy, r.gz, last.gx, last.gy, last.gz) >= delta_acceleration) { last.gx = r.gx; last.gy = r.gy; last.gz = r.gz; }
         first = 0;
         pthread_mutex_unlock(&lock);
         stub_sleep_ms(interval);

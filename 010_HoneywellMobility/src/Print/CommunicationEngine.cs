@@ -189,9 +189,9 @@ namespace Honeywell.Mobility.Print
         /// </summary>
         internal void Flush()
         {
-            if (buffer.Count > 0 && StillPrinting)
+            if (StillPrinting)
             {
-                Send(buffer.ToArray(), MethodIdentification.Flush);
+                SendBuffer(MethodIdentification.Flush);
             }
             buffer.Clear();
             CheckForWarnings();
@@ -208,12 +208,10 @@ namespace Honeywell.Mobility.Print
             {
                 Append(printerSettings.StartupChars.Get());
             }
-            Send(buffer.ToArray(), MethodIdentification.OpenPort);
-            buffer.Clear();
+            SendBuffer(MethodIdentification.OpenPort);
             Thread.Sleep((int)printerSettings.StartupDelay.GetNumber());
             Append(printerSettings.InitSeq.Get());
-            Send(buffer.ToArray(), MethodIdentification.OpenPort);
-            buffer.Clear();
+            SendBuffer(MethodIdentification.OpenPort);
         }
 
         internal void ClosePort()
@@ -224,8 +222,7 @@ namespace Honeywell.Mobility.Print
                 {
                     Append(printerSettings.ShutdownChars.Get());
                 }
-                Send(buffer.ToArray(), MethodIdentification.ClosePort);
-                buffer.Clear();
+                SendBuffer(MethodIdentification.ClosePort);
                 Thread.Sleep((int)printerSettings.ShutdownDelay.GetNumber());
             }
             finally
@@ -364,6 +361,15 @@ namespace Honeywell.Mobility.Print
                     Thread.Sleep((int)portSettings.IPConnectRetryDelay.GetNumber());
                 }
             }
+        }
+
+        /// <summary>
+        /// Sends what the buffer holds and empties it.
+        /// </summary>
+        private void SendBuffer(MethodIdentification method)
+        {
+            Send(buffer.ToArray(), method);
+            buffer.Clear();
         }
 
         private void Send(byte[] bytes, MethodIdentification method)
@@ -508,16 +514,14 @@ namespace Honeywell.Mobility.Print
         {
             buffer.Clear();
             Append(init.Get());
-            Send(buffer.ToArray(), MethodIdentification.Flush);
-            buffer.Clear();
+            SendBuffer(MethodIdentification.Flush);
             Thread.Sleep((int)initDelay.GetNumber());
             GetResponse();
             foreach (EscSeqItem part in command)
             {
                 Append(part.Get());
             }
-            Send(buffer.ToArray(), MethodIdentification.Flush);
-            buffer.Clear();
+            SendBuffer(MethodIdentification.Flush);
             Thread.Sleep((int)commandDelay.GetNumber());
             return GetResponse();
         }
