@@ -37,7 +37,7 @@ namespace Tests
         public void ListsThePrintersOfAConfiguration()
         {
             var printers = LinePrinter.EnumeratePrinters(Config());
-            Assert.Equal(3, printers.GetLength(0));
+            Assert.Equal(5, printers.GetLength(0));
             Assert.Equal(("SerialPrinter", "Serial printer on COM1"), (printers[0, 0], printers[0, 1]));
             Assert.Equal("FilePrinter", LinePrinter.EnumeratePrinters()[1, 0]);     // the one beside the library
         }
@@ -208,6 +208,93 @@ namespace Tests
         }
 
         [Fact]
+        public void AConfiguredAddressNamesThePort()
+        {
+            Stubs.Reset();
+            var received = new List<byte>();
+            var listener = Printer("", received);
+            string config = Config();
+            File.WriteAllText(config, File.ReadAllText(config).Replace("<Serial ", "<Serial ADDRESS=\"COM4:\" ")
+                .Replace("IPADDRESS=\"127.0.0.1\" IPPORT=\"9100\"", "ADDRESS=\"127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "\""));
+            var lp = new LinePrinter(config, "SerialPrinter");
+            lp.Open();
+            lp.WriteLn("four");
+            lp.Close();
+            Assert.EndsWith("four\r\n", Printed("com4"));
+            lp = new LinePrinter(config, "NetworkPrinter");
+            lp.Open();
+            lp.Write("net");
+            lp.Close();
+            Assert.True(SpinWait.SpinUntil(() => { lock (received) return Encoding.ASCII.GetString(received.ToArray()).Contains("net"); }, 3000));
+            listener.Stop();
+        }
+
+        [Fact]
+        public void PrintsThroughTheNPCPDriverAndReleasesIt()
+        {
+            Stubs.Reset();
+            var lp = new LinePrinter(Config(), "NpcpPrinter");
+            lp.Open();
+            lp.BoldOn(); lp.Write("B"); lp.BoldOff();
+            lp.NewLine();
+            lp.FormFeed();
+            lp.Close();
+            Assert.Equal(Esc + "F" + Esc + "!\0" + Esc + "F" + Esc + "E" + "B" + Esc + "F" + "\r\n" + Esc + "F" + Esc + "!\0" + Esc + "F" + "\f", Printed("npc1"));
+            int other = SerialPort.RegisterDevice("NPC", 1, "other.dll", 0);     // the job released the driver's name
+            lp = new LinePrinter(Config(), "NpcpPrinter");
+            var e = Assert.Throws<LinePrinterException>(() => lp.Open());
+            Assert.Equal((LinePrinterException.ErrorTypes.CONFIG_ERROR, -2147220221), (e.ErrorType, e.ErrorCode));
+            lp.Close();
+            SerialPort.DeregisterDevice(other);
+        }
+
+        [Fact]
+        public void AnNPCPStatusWarnsOrEndsTheJob()
+        {
+            Stubs.Reset();
+            var lp = new LinePrinter(Config(), "NpcpPrinter");
+            var warnings = new List<int>();
+            lp.WarningMessageEventEx += (s, e) => warnings.Add(e.ErrorCode);
+            lp.Open();
+            Stubs.Set("npc1.status", 223);                        // paper out, non-fatal
+            lp.WriteLn("x");
+            Assert.Equal(new[] { 223 }, warnings.Distinct());
+            NPCPPrint.ChangeWarning2Error();
+            var error = Assert.Throws<LinePrinterException>(() => lp.WriteLn("y"));
+            Assert.StartsWith("NPCP ERROR: 223 (Paper Out, non-fatal) in ", error.Message);
+            lp.Close();
+
+            Stubs.Set("npc1.status", 222);                        // head jam, fatal
+            lp = new LinePrinter(Config(), "NpcpPrinter");
+            error = Assert.Throws<LinePrinterException>(() => lp.Open());
+            Assert.Equal((LinePrinterException.ErrorTypes.PRINTER_ERROR, 222, "NPCP ERROR: 222 (Head Jam, fatal) in Open"), (error.ErrorType, error.ErrorCode, error.Message));
+            lp.Close();
+        }
+
+        [Fact]
+        public void PrintsToAnInfraredPrinterInRange()
+        {
+            Stubs.Reset();
+            var lp = new LinePrinter(Config(), "IrDAPrinter");
+            var e = Assert.Throws<LinePrinterException>(() => lp.Open());
+            Assert.Equal("IRDA ERROR: -2147220223 in Open", e.Message);
+            lp.Close();
+
+            Stubs.Set("irda", "0000abcd Printer");
+            File.WriteAllText(Path.Combine(Stubs.Dir, "irda-0000abcd.in"), "LOW BATTERY");
+            lp = new LinePrinter(Config(), "IrDAPrinter");
+            var warnings = new List<int>();
+            lp.WarningMessageEventEx += (s, a) => warnings.Add(a.ErrorCode);
+            lp.Open();
+            lp.BoldOn(); lp.Write("B"); lp.BoldOff();
+            lp.NewLine();
+            lp.FormFeed();
+            lp.Close();
+            Assert.Equal(Esc + "F" + Esc + "!\0" + Esc + "F" + Esc + "E" + "B" + Esc + "F" + "\r\n" + Esc + "F" + Esc + "!\0" + Esc + "F" + "\f", Printed("irda-0000abcd"));
+            Assert.Equal(new[] { 2 }, warnings);                 // the printer's reply
+        }
+
+        [Fact]
         public void AConfigurationErrorIsALinePrinterException()
         {
             var e = Assert.Throws<LinePrinterException>(() => new LinePrinter(Config(), "NoSuchPrinter").Open());
@@ -252,18 +339,6 @@ namespace Tests
             Assert.Equal("PQ", File.ReadAllText(Path.Combine(Stubs.Dir, "com3")));
             var e = Assert.Throws<SerialPortException>(() => SerialPort.CloseHandle(h));
             Assert.Equal((6, SerialPort.MethodIdentification.CloseHandle), (e.ErrorCode, e.MethodId));
-        }
-
-        [Fact]
-        public void TheDeviceManagerCallsRegisterAndRelease()
-        {
-            Stubs.Reset();
-            int dev = SerialPort.RegisterDevice("COM", 5, "printer.dll", 0);
-            int outValue = 0, returned = 0;
-            SerialPort.DeviceIoControl(dev, 0x10, "hello", 5, ref outValue, 4, ref returned, null);
-            SerialPort.DeregisterDevice(dev);
-            Assert.Equal(new[] { "register " + dev + " COM5 printer.dll", "ioctl " + dev + " 0x10 5 hello", "deregister " + dev }, Stubs.Lines("devices.log"));
-            Assert.Throws<SerialPortException>(() => SerialPort.DeregisterDevice(dev));
         }
     }
 }

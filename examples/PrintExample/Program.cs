@@ -1,5 +1,5 @@
 // Example for the Honeywell.Mobility library's print part: a few lines with bold and a form feed,
-// to the file printer and to the serial printer of ITC_CONFIG.XML, and the bytes that came out.
+// to the file, serial, NPCP and infrared printers of ITC_CONFIG.XML, and the bytes that came out.
 using System;
 using System.IO;
 using System.Text;
@@ -12,6 +12,15 @@ class Program
         string dir = Environment.GetEnvironmentVariable("DEVICE_STUB_DIR") ?? "/tmp/device-stubs";
         Print("FilePrinter", "/tmp/lineprinter.prn");
         Print("SerialPrinter", Path.Combine(dir, "com1"));      // COM1: of the serial stand-in
+        Print("NpcpPrinter", Path.Combine(dir, "npc1"));        // the NPCP driver of the serial stand-in
+        try
+        {
+            Print("IrDAPrinter", Path.Combine(dir, "irda-1a2b3c4d")); // the printer that $DEVICE_STUB_DIR/irda lists
+        }
+        catch (LinePrinterException e)
+        {
+            Console.WriteLine("IrDAPrinter: " + e.Message);
+        }
     }
 
     static void Print(string printer, string output)

@@ -2,7 +2,9 @@
    A device port name such as "COM1:" maps to $DEVICE_STUB_DIR/com1: a file that collects what is
    written (what the printer would receive), or a symlink to a tty (a pty) that a run or a test
    reads and answers on. From a plain file, replies are read from com1.in. DCB and timeouts are
-   kept per handle; the device-manager calls keep a table of registered devices. */
+   kept per handle. The device-manager calls keep a table of registered devices: a registered
+   driver, such as NPCP's "NPC1:", is opened like a port ($DEVICE_STUB_DIR/npc1 takes its writes),
+   and its DeviceIoControl answers with the status code in npc1.status (none or 0: no error). */
 #include "stub.h"
 #include <ctype.h>
 #include <fcntl.h>
@@ -11,6 +13,7 @@
 #define ERROR_FILE_NOT_FOUND 2
 #define ERROR_INVALID_HANDLE 6
 #define ERROR_INVALID_PARAMETER 87
+#define ERROR_DEVICE_IN_USE 2404
 #define MAXHANDLES 16
 
 typedef struct { int timeouts[5]; } COMMTIMEOUTS;
@@ -29,12 +32,31 @@ static int fail(int code) { errno = code; return 0; }
 static int ok(int value) { errno = 0; return value; }
 static int valid(int h) { return h > 0 && h < MAXHANDLES && ports[h].open; }
 
-/* "COM1:" -> $DEVICE_STUB_DIR/com1; any other name is a path (backslashes become slashes). */
+/* The name of a registered device, "NPC1", lower-cased: its state files' name. */
+static void device_name(int h, char *out, size_t size)
+{
+    snprintf(out, size, "%s%d", devices[h].type, devices[h].index);
+    for (; *out; out++) *out = (char)tolower((unsigned char)*out);
+}
+
+static int registered(const char *name)
+{
+    char dev[32];
+    int h;
+    for (h = 1; h < MAXHANDLES; h++) {
+        device_name(h, dev, sizeof dev - 1);
+        if (devices[h].used && !strcasecmp(strcat(dev, ":"), name)) return 1;
+    }
+    return 0;
+}
+
+/* "COM1:" or a registered "NPC1:" -> $DEVICE_STUB_DIR/com1; any other name is a path (backslashes
+   become slashes). */
 static void device_path(const char *name, char *path, size_t size)
 {
     char port[16];
     int n = 0;
-    if (!strncasecmp(name, "COM", 3) && isdigit((unsigned char)name[3])) {
+    if ((!strncasecmp(name, "COM", 3) && isdigit((unsigned char)name[3])) || registered(name)) {
         while (name[n] && name[n] != ':' && n < 15) { port[n] = (char)tolower((unsigned char)name[n]); n++; }
         port[n] = 0;
         stub_path(port, path, size);
@@ -173,14 +195,17 @@ static void narrow(const unsigned short *w, char *out, size_t size)
 
 int RegisterDevice_Interop(const unsigned short *type, int index, const unsigned short *module, int info)
 {
+    char name[32];
     int h;
     (void)info;
     if (!type || !module || index < 0 || index > 9) return fail(ERROR_INVALID_PARAMETER);
     for (h = 1; h < MAXHANDLES && devices[h].used; h++) ;
     if (h == MAXHANDLES) return fail(ERROR_INVALID_PARAMETER);
+    narrow(type, devices[h].type, sizeof devices[h].type);
+    snprintf(name, sizeof name, "%s%d:", devices[h].type, index);
+    if (registered(name)) return fail(ERROR_DEVICE_IN_USE);
     devices[h].used = 1;
     devices[h].index = index;
-    narrow(type, devices[h].type, sizeof devices[h].type);
     narrow(module, devices[h].module, sizeof devices[h].module);
     stub_log("devices.log", "register %d %s%d %s", h, devices[h].type, index, devices[h].module);
     return ok(h);
@@ -188,13 +213,14 @@ int RegisterDevice_Interop(const unsigned short *type, int index, const unsigned
 
 int DeviceIoControl_Interop(int h, int code, const unsigned short *in, int in_size, int *out, int out_size, int *returned, void *overlapped)
 {
-    char text[256];
+    char text[256], status[64];
     (void)out_size; (void)overlapped;
     if (h <= 0 || h >= MAXHANDLES || !devices[h].used) return fail(ERROR_INVALID_HANDLE);
     narrow(in, text, sizeof text);
     stub_log("devices.log", "ioctl %d 0x%x %d %s", h, code, in_size, text);
-    *out = 0;
-    *returned = 0;
+    device_name(h, status, sizeof status - 8);
+    *out = (int)stub_read_int(strcat(status, ".status"), 0);
+    *returned = sizeof(int);
     return ok(1);
 }
 

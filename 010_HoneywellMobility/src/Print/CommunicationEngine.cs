@@ -10,8 +10,9 @@ namespace Honeywell.Mobility.Print
 {
     /// <summary>
     /// Carries the bytes of a print job to the printer that the configuration file names: a file,
-    /// a serial port (COM or WPPORT's connection port) or a TCP socket (WIFI, SOCKET). LinePrinter
-    /// fills the output buffer with text and the configured escape sequences and flushes it.
+    /// a serial port (COM or WPPORT's connection port), a TCP socket (WIFI, SOCKET), the NPCP
+    /// driver or an IrDA printer in range. LinePrinter fills the output buffer with text and the
+    /// configured escape sequences and flushes it.
     /// </summary>
     internal class CommunicationEngine
     {
@@ -68,6 +69,9 @@ namespace Honeywell.Mobility.Print
         private FileStream file;
         private int serialHandle = SerialPort.INVALID_HANDLE_VALUE;
         private TcpClient socket;
+        private NPCPPrint npcp;
+        private IrDAClient irda;
+        private Stream irdaStream;
 
         #endregion
 
@@ -79,6 +83,17 @@ namespace Honeywell.Mobility.Print
         internal CommunicationEngine(string configPath, string printerId)
         {
             ImportPrinterConfig.ParseXML(configPath, printerId, ref printerSettings, ref portSettings, ref notifications, ref statusSettings);
+            // ADDRESS is either a serial port or "IpAddr:Port"; it stands for the settings it names.
+            string address = portSettings.Address.GetStr();
+            if (address.Length == 0) return;
+            if (PortName.StartsWith("COM")) portSettings.Port.Put(address);
+            else if (PortName == "WPPORT") portSettings.ConnectionPort.Put(address);
+            else if (PortName == "WIFI" || PortName == "SOCKET")
+            {
+                int colon = address.LastIndexOf(':');
+                portSettings.IPAddress.Put(colon < 0 ? address : address.Substring(0, colon));
+                if (colon >= 0) portSettings.IPPort.Put(address.Substring(colon + 1));
+            }
         }
 
         /// <summary>
@@ -229,9 +244,14 @@ namespace Honeywell.Mobility.Print
             {
                 if (file != null) file.Close();
                 if (socket != null) socket.Close();
+                if (npcp != null) npcp.Close();
+                if (irda != null) irda.Close();
                 if (serialHandle != SerialPort.INVALID_HANDLE_VALUE) SerialPort.CloseHandle(serialHandle);
                 file = null;
                 socket = null;
+                npcp = null;
+                irda = null;
+                irdaStream = null;
                 serialHandle = SerialPort.INVALID_HANDLE_VALUE;
             }
         }
@@ -264,18 +284,12 @@ namespace Honeywell.Mobility.Print
                 }
                 else if (port == "IRDA")
                 {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.PRINTER_ERROR,
-                        CommunicationEngineException.ERROR_NOIRDADEVICE, MethodIdentification.OpenPort, port, "No IrDA device found.");
+                    OpenIrDA();
                 }
                 else if (port == "NPCP")
                 {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR,
-                        CommunicationEngineException.ERROR_REGISTERDEVICE, MethodIdentification.OpenPort, port, "Could not register the printer driver.");
-                }
-                else if (port == "BT" || port == "BLUETOOTH" || portSettings.Address.Get().Length > 0)
-                {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR,
-                        CommunicationEngineException.ERROR_NOT_SUPPORTED, MethodIdentification.OpenPort, port, "Port type not supported.");
+                    npcp = new NPCPPrint();
+                    npcp.Open();
                 }
                 else
                 {
@@ -344,21 +358,62 @@ namespace Honeywell.Mobility.Print
         /// </summary>
         private void OpenSocket()
         {
-            uint tries = Math.Max(1, portSettings.IPConnectRetries.GetNumber());
-            for (uint i = 1; ; i++)
+            Retry(portSettings.IPConnectRetries, portSettings.IPConnectRetryDelay, delegate
             {
+                socket = new TcpClient();
                 try
                 {
-                    socket = new TcpClient();
                     socket.Connect(portSettings.IPAddress.GetStr(), (int)portSettings.IPPort.GetNumber());
-                    return;
                 }
                 catch (SocketException)
                 {
                     socket.Close();
                     socket = null;
-                    if (i >= tries) throw;
-                    Thread.Sleep((int)portSettings.IPConnectRetryDelay.GetNumber());
+                    throw;
+                }
+            });
+        }
+
+        /// <summary>
+        /// Connects to the configured service of the first IrDA printer in range, looking and
+        /// connecting as often as configured.
+        /// </summary>
+        private void OpenIrDA()
+        {
+            irda = new IrDAClient();
+            IrDADeviceInfo[] found = new IrDADeviceInfo[0];
+            for (uint i = 0; i < Math.Max(1, portSettings.IRDiscoveryRetries.GetNumber()) && found.Length == 0; i++)
+            {
+                if (i > 0) Thread.Sleep((int)portSettings.IRDiscoveryDelay.GetNumber());
+                found = irda.DiscoverDevices(1);
+            }
+            if (found.Length == 0)
+            {
+                throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.PRINTER_ERROR,
+                    CommunicationEngineException.ERROR_NOIRDADEVICE, MethodIdentification.OpenPort, "IRDA", "No IrDA device found.");
+            }
+            IrDAEndPoint printer = new IrDAEndPoint(found[0].DeviceID, portSettings.IRServiceName.GetStr());
+            Retry(portSettings.IRConnectRetries, portSettings.IRConnectRetryDelay, delegate { irda.Connect(printer); });
+            irdaStream = irda.GetStream();
+            irdaStream.ReadTimeout = (int)portSettings.IRReadIntervalTimeout.GetNumber();
+        }
+
+        /// <summary>
+        /// Tries connect as often as retries says, waiting delay between a failed try and the next.
+        /// </summary>
+        private static void Retry(StringItem retries, StringItem delay, Action connect)
+        {
+            for (uint i = 1; ; i++)
+            {
+                try
+                {
+                    connect();
+                    return;
+                }
+                catch (SocketException)
+                {
+                    if (i >= Math.Max(1, retries.GetNumber())) throw;
+                    Thread.Sleep((int)delay.GetNumber());
                 }
             }
         }
@@ -385,6 +440,18 @@ namespace Honeywell.Mobility.Print
                 else if (socket != null)
                 {
                     socket.GetStream().Write(bytes, 0, bytes.Length);
+                }
+                else if (npcp != null && NPCPPrint.StillPrinting)
+                {
+                    npcp.Write(bytes);
+                }
+                else if (irdaStream != null)
+                {
+                    int chunk = (int)Math.Max(1, portSettings.IRMaxWriteSize.GetNumber());
+                    for (int i = 0; i < bytes.Length; i += chunk)
+                    {
+                        irdaStream.Write(bytes, i, Math.Min(chunk, bytes.Length - i));
+                    }
                 }
                 else if (serialHandle != SerialPort.INVALID_HANDLE_VALUE)
                 {
@@ -416,6 +483,20 @@ namespace Honeywell.Mobility.Print
                 while (stream.DataAvailable && (read = stream.Read(chunk, 0, chunk.Length)) > 0)
                 {
                     reply.Append(Encoding.ASCII.GetString(chunk, 0, read));
+                }
+            }
+            else if (irdaStream != null)
+            {
+                try
+                {
+                    while ((read = irdaStream.Read(chunk, 0, Math.Min(chunk.Length, (int)portSettings.IRMaxReadSize.GetNumber()))) > 0)
+                    {
+                        reply.Append(Encoding.ASCII.GetString(chunk, 0, read));
+                    }
+                }
+                catch (IOException)
+                {
+                    // Nothing more came within the read interval.
                 }
             }
             else if (serialHandle != SerialPort.INVALID_HANDLE_VALUE)
