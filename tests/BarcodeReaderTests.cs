@@ -40,6 +40,7 @@ namespace Tests
                 reader.BarcodeReadError += (s, e) => errors.Add(e);
                 reader.ScannerNotify += (s, e) => notices.Add(e);
                 reader.PostRead = true;
+                reader.ScannerEnable = true;
                 Feed.Scanner("READ 1 2 ABC-123", "ERROR 5", "READ 1 1 " + new string('9', 300), "NOTIFY 2 3");
                 Assert.True(Stubs.PumpUntil(() => notices.Count == 1 && errors.Count == 2));
                 Assert.Equal(thread, seenOn);
@@ -54,6 +55,25 @@ namespace Tests
             {
                 reader.SetPortState(2, (int)BarcodeReader.PortState.Disabled);
                 reader.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ADisabledScannerReadsNothing()
+        {
+            var reads = new List<string>();
+            int errors = 0;
+            using (var reader = new BarcodeReader())
+            {
+                reader.BarcodeRead += (s, e) => reads.Add(e.StrBarcodeData);
+                reader.BarcodeReadError += (s, e) => errors++;
+                reader.ScannerEnable = false;
+                Feed.Scanner("READ 1 2 OFF", "ERROR 5");
+                Assert.True(Stubs.PumpUntil(() => errors == 1));   // the feed has been read up to here
+                reader.ScannerEnable = true;
+                Feed.Scanner("READ 1 2 ON");
+                Assert.True(Stubs.PumpUntil(() => reads.Count == 1));
+                Assert.Equal(new[] { "ON" }, reads);
             }
         }
 

@@ -154,6 +154,12 @@ namespace Tests
             File.WriteAllText(file, "<KeyMap><Plane Number=\"0\"><Key Page=\"7\" Usage=\"6\" Value=\"90\" VKEY=\"1\" /></Plane></KeyMap>");
             Main("/i:" + file);
             Assert.True(KeyboardRemap.KeyExists(0, PLANES.Normal, 7, 6) && KeyboardRemap.KeyExists(2, PLANES.Normal, 7, 6));
+            foreach (string notAKeyMap in new[] { "plain text", "<KeyMap><Plane Number=\"0\"><Key Page=\"7\" Usage=\"6\"" })
+            {
+                File.WriteAllText(file, notAKeyMap);
+                Main("/I:" + file);                                          // leaves the keys as they were
+                Assert.True(KeyboardRemap.KeyExists(0, PLANES.Normal, 7, 6) && KeyboardRemap.KeyExists(2, PLANES.Normal, 7, 6));
+            }
             KeyboardRemap.ResetKey(0, PLANES.Normal, 7, 6);
             string exported = Path.Combine(Stubs.Dir, "x.xml");
             Main("/X:" + exported, "/DUMP:*");

@@ -111,6 +111,16 @@ namespace Tests
         }
 
         [Fact]
+        public void RetriesAPortThatCannotBeOpened()
+        {
+            Stubs.Reset();
+            Stubs.Set("docked", 1);
+            Process.Start("ln", "-sfn /nonexistent /dev/ttyUSBPTTtest").WaitForExit();   // listed, but nothing behind it
+            form = new FormPushToTalk();
+            Assert.StartsWith("Retrying port - ", Text("labelDockStatus"));
+        }
+
+        [Fact]
         public void PressesAndReleasesTheTalkKey()
         {
             Dock(true);

@@ -65,6 +65,7 @@ namespace Tests
         public void RaisesEventsOnTheOwnerControlsThread()
         {
             Stubs.Reset();
+            new Sensor(Sensor.SensorsEnabled.CompassEnabled).Dispose();   // the accelerometer was off: its first reading still comes
             var control = new Control();
             int seenOn = -1;
             using (var sensor = new Sensor(control, Sensor.SensorsEnabled.AccelerometerEnabled))

@@ -16,13 +16,14 @@ class Program
             reader.BarcodeRead += (s, e) => { events++; Console.WriteLine("Read " + e.StrBarcodeData + " (" + e.SymbologyName + ") on " + e.PortName); };
             reader.BarcodeReadError += (s, e) => { events++; Console.WriteLine("Error: " + e.ErrorMessage); };
 
+            reader.ScannerEnable = true;                     // a disabled scanner reads nothing
+            Console.WriteLine("Scanner enabled: " + reader.ScannerEnable);
+
             // Two scans and a failed one, fed to the scanner stand-in as the device would see them.
             string dir = Environment.GetEnvironmentVariable("DEVICE_STUB_DIR") ?? "/tmp/device-stubs";
             File.AppendAllText(Path.Combine(dir, "scanner.in"), "READ 1 2 PALLET-0042\nREAD 1 3 4006381333931\nERROR 5\n");
             for (int i = 0; i < 300 && events < 3; i++) { Application.DoEvents(); Thread.Sleep(10); }
 
-            reader.ScannerEnable = true;
-            Console.WriteLine("Scanner enabled: " + reader.ScannerEnable);
             int value = 0;
             BarcodeReader.WriteConfigInfo(reader.CurrentBCHandle, 0x40, 0x10, 3);
             BarcodeReader.ReadConfigInfo(reader.CurrentBCHandle, 0x40, 0x10, ref value);

@@ -2,7 +2,8 @@
 // device itself, because Mono's System.IO.Ports.SerialPort raises no events and cannot open a pty.
 // The modem lines come from the device (TIOCMGET); a pty has none, so for a stand-in dock they come
 // from the file $DEVICE_STUB_DIR/<port name>.lines, which names the lines that are high
-// ("DSR", "CTS", "RLSD").
+// ("DSR", "CTS", "RLSD"). Opening applies the port settings to the tty; a port that cannot be
+// opened or set throws.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,7 +43,8 @@ namespace OpenNETCF.IO.Serial
         public event CommErrorEvent OnError;
 
         const int O_RDWR = 2, O_NOCTTY = 0x100, O_NONBLOCK = 0x800, POLLIN = 1, TIOCMGET = 0x5415;
-        const int TIOCM_CTS = 0x020, TIOCM_CAR = 0x040, TIOCM_DSR = 0x100;
+        const int TIOCM_CTS = 0x020, TIOCM_CAR = 0x040, TIOCM_DSR = 0x100, TCSANOW = 0;
+        const uint CSIZE = 0x30, CSTOPB = 0x40, PARENB = 0x100, PARODD = 0x200, CMSPAR = 0x40000000;
 
         [StructLayout(LayoutKind.Sequential)]
         struct PollFd { public int fd; public short events; public short revents; }
@@ -53,6 +55,9 @@ namespace OpenNETCF.IO.Serial
         [DllImport("libc", SetLastError = true)] static extern IntPtr write(int fd, byte[] buf, IntPtr count);
         [DllImport("libc", SetLastError = true)] static extern int poll(ref PollFd fds, uint nfds, int timeout);
         [DllImport("libc", SetLastError = true)] static extern int ioctl(int fd, int request, ref int bits);
+        [DllImport("libc", SetLastError = true)] static extern int tcgetattr(int fd, byte[] termios);
+        [DllImport("libc", SetLastError = true)] static extern int tcsetattr(int fd, int when, byte[] termios);
+        [DllImport("libc", SetLastError = true)] static extern int cfsetspeed(byte[] termios, uint speed);
 
         private readonly BasicPortSettings settings;
         private readonly List<byte> input = new List<byte>();
@@ -75,11 +80,8 @@ namespace OpenNETCF.IO.Serial
         {
             if (IsOpen) return true;
             fd = open(PortName, O_RDWR | O_NOCTTY | O_NONBLOCK);
-            if (fd < 0)
-            {
-                Error("Cannot open " + PortName + " (errno " + Marshal.GetLastWin32Error() + ")");
-                return false;
-            }
+            if (fd < 0) throw new IOException("Cannot open " + PortName + " (errno " + Marshal.GetLastWin32Error() + ")");
+            ApplySettings();
             lines = ReadLines();
             watching = true;
             watcher = new Thread(Watch) { IsBackground = true, Name = "Port " + PortName };
@@ -100,6 +102,27 @@ namespace OpenNETCF.IO.Serial
         public void Dispose()
         {
             Close();
+        }
+
+        /// <summary>Sets the tty's speed, byte size, parity and stop bits (glibc's termios: c_cflag at byte 8).</summary>
+        private void ApplySettings()
+        {
+            byte[] termios = new byte[64];
+            if (tcgetattr(fd, termios) != 0) return;                // not a tty
+            uint cflag = BitConverter.ToUInt32(termios, 8) & ~(CSIZE | CSTOPB | PARENB | PARODD | CMSPAR);
+            cflag |= ((uint)(settings.ByteSize - 5) << 4) & CSIZE;   // CS5 to CS8
+            if (settings.StopBits == StopBits.Two) cflag |= CSTOPB;
+            if (settings.Parity != Parity.None) cflag |= PARENB;
+            if (settings.Parity == Parity.Odd || settings.Parity == Parity.Mark) cflag |= PARODD;
+            if (settings.Parity == Parity.Mark || settings.Parity == Parity.Space) cflag |= CMSPAR;
+            Array.Copy(BitConverter.GetBytes(cflag), 0, termios, 8, 4);
+            if (cfsetspeed(termios, (uint)settings.BaudRate) != 0 || tcsetattr(fd, TCSANOW, termios) != 0)
+            {
+                int error = Marshal.GetLastWin32Error();
+                close(fd);
+                fd = -1;
+                throw new IOException("Cannot set " + PortName + " to " + settings.BaudRate + " (errno " + error + ")");
+            }
         }
 
         /// <summary>The bytes received since the last read.</summary>

@@ -6,7 +6,8 @@
      ERROR <code>                         a read error
      NOTIFY <port> <state>                a port notice (state 1 disabled, 2 enabled, 3 inoperative)
    Configuration values are kept by group and function id, as the commands [GID, FID, value...]
-   that set them; status commands likewise. */
+   that set them; status commands likewise. A disabled scanner (config 0x70/0x41 not 1) reads
+   nothing: the scans fed to it are dropped. */
 #include "stub.h"
 #include <ctype.h>
 #include <pthread.h>
@@ -67,6 +68,14 @@ int ITCSCAN_Close(int handle)
     return 0;
 }
 
+static int scanner_enabled(void)
+{
+    int i;
+    for (i = 0; i < nconfig; i++)
+        if (config[i].cmd[0] == 0x70 && config[i].cmd[1] == 0x41) return config[i].cmd[2] == 1;
+    return 0;
+}
+
 /* Reads the lines added to the feed since the last look; returns the next message for r. */
 static int next_message(Reader *r, Message *m)
 {
@@ -82,7 +91,7 @@ static int next_message(Reader *r, Message *m)
         line[--n] = 0;
         memset(m, 0, sizeof *m);
         if (sscanf(line, "READ %d %d %n", &m->port, &m->symbology, &m->length) == 2 && has_port(r, m->port)
-            && ports[m->port].state == 2) {
+            && ports[m->port].state == 2 && scanner_enabled()) {
             const char *data = line + m->length;
             m->length = (int)strlen(data);
             if ((unsigned)m->length > r->size) { m->type = 2; m->code = ERROR_INSUFFICIENT_BUFFER; }

@@ -64,7 +64,7 @@ static void post(SensorData d)
 static void *produce(void *unused)
 {
     Reading last = { 0 };
-    int first = 1;
+    int sent[4] = { 0 }; /* a reading of this sensor has been delivered */
     (void)unused;
     pthread_mutex_lock(&lock);
     while (running) {
@@ -73,20 +73,20 @@ static void *produce(void *unused)
         r = read_sensors();
         pthread_mutex_lock(&lock);
         if (!running) break;
-        /* A reading is delivered, and becomes the last one, when it moved by at least the delta. */
-        if (first || due(fabsf(r.heading - last.heading), delta_heading)) {
-            if (enabled[COMPASS]) post((SensorData){ COMPASS, ticks(), r.heading, r.field, 0, 0, 0, 0, 0, 0 });
-            last.heading = r.heading; last.field = r.field;
+        /* An enabled sensor's reading is delivered, and becomes its last one, when it is the first or
+           moved by at least the delta. */
+        if (enabled[COMPASS] && (!sent[COMPASS] || due(fabsf(r.heading - last.heading), delta_heading))) {
+            post((SensorData){ COMPASS, ticks(), r.heading, r.field, 0, 0, 0, 0, 0, 0 });
+            last.heading = r.heading; last.field = r.field; sent[COMPASS] = 1;
         }
-        if (first || due(moved(r.pitch, r.roll, r.yaw, last.pitch, last.roll, last.yaw), delta_orientation)) {
-            if (enabled[ORIENTATION]) post((SensorData){ ORIENTATION, ticks(), 0, 0, r.roll, r.pitch, r.yaw, 0, 0, 0 });
-            last.pitch = r.pitch; last.roll = r.roll; last.yaw = r.yaw;
+        if (enabled[ORIENTATION] && (!sent[ORIENTATION] || due(moved(r.pitch, r.roll, r.yaw, last.pitch, last.roll, last.yaw), delta_orientation))) {
+            post((SensorData){ ORIENTATION, ticks(), 0, 0, r.roll, r.pitch, r.yaw, 0, 0, 0 });
+            last.pitch = r.pitch; last.roll = r.roll; last.yaw = r.yaw; sent[ORIENTATION] = 1;
         }
-        if (first || due(moved(r.gx, r.gy, r.gz, last.gx, last.gy, last.gz), delta_acceleration)) {
-            if (enabled[ACCELEROMETER]) post((SensorData){ ACCELEROMETER, ticks(), 0, 0, 0, 0, 0, r.gx, r.gy, r.gz });
-            last.gx = r.gx; last.gy = r.gy; last.gz = r.gz;
+        if (enabled[ACCELEROMETER] && (!sent[ACCELEROMETER] || due(moved(r.gx, r.gy, r.gz, last.gx, last.gy, last.gz), delta_acceleration))) {
+            post((SensorData){ ACCELEROMETER, ticks(), 0, 0, 0, 0, 0, r.gx, r.gy, r.gz });
+            last.gx = r.gx; last.gy = r.gy; last.gz = r.gz; sent[ACCELEROMETER] = 1;
         }
-        first = 0;
         pthread_mutex_unlock(&lock);
         stub_sleep_ms(interval);
         pthread_mutex_lock(&lock);

@@ -13,6 +13,7 @@
 #include <unistd.h>
 
 #define ERROR_FILE_NOT_FOUND 2
+#define ERROR_INVALID_DATA 13
 #define ERROR_INVALID_PARAMETER 87
 #define ERROR_INSUFFICIENT_BUFFER 122
 #define ERROR_NOT_FOUND 1168
@@ -298,14 +299,16 @@ static int attribute(const char *tag, const char *end, const char *name)
     return -1;
 }
 
-/* Applies the Key elements of the XML, each on the plane of its enclosing Plane group. */
-static int import_xml(int kbd, const char *xml)
+/* Checks (apply 0) or applies the Key elements of the XML, each on the plane of its enclosing
+   Plane group. Text that is not a key map (no KeyMap element, or a tag cut short) is an error. */
+static int import_xml(int kbd, const char *xml, int apply)
 {
-    int plane = 0, f;
+    int plane = 0, f, keymap = 0;
     const char *p = xml, *end;
     while ((p = strchr(p, '<'))) {
-        if (!(end = strchr(p, '>'))) break;
-        if (!strncmp(p, "<Plane", 6)) {
+        if (!(end = strchr(p, '>'))) return ERROR_INVALID_DATA;
+        if (!strncmp(p, "<KeyMap", 7)) keymap = 1;
+        else if (!strncmp(p, "<Plane", 6)) {
             plane = attribute(p, end, "Number");
             if (plane < 0 || plane > 3) return ERROR_INVALID_PARAMETER;
         } else if (!strncmp(p, "<Key", 4) && isspace((unsigned char)p[4])) {
@@ -314,6 +317,7 @@ static int import_xml(int kbd, const char *xml)
             if (k.page < 0 || k.usage < 0 || k.value < 0) return ERROR_INVALID_PARAMETER;
             for (f = 0; f < (int)(sizeof FLAGS / sizeof FLAGS[0]); f++)
                 if (attribute(p, end, FLAGS[f].name) == 1) *flag_field(&k, FLAGS[f].field) |= FLAGS[f].bit;
+            if (!apply) { p = end; continue; }
             if (!(slot = find(keys, nkeys, kbd, plane, k.page, k.usage))) {
                 if (nkeys >= MAXKEYS) return ERROR_INSUFFICIENT_BUFFER;
                 slot = &keys[nkeys++];
@@ -322,11 +326,11 @@ static int import_xml(int kbd, const char *xml)
         }
         p = end;
     }
-    return 0;
+    return keymap ? 0 : ERROR_INVALID_DATA;
 }
 
 /* str is the mapping text itself, or the name of a file that holds it; null or "" with additive
-   false resets the keyboard. */
+   false resets the keyboard. Anything else is checked whole before the tables change. */
 int ImportKeysEx(unsigned char kbd, const char *str, int additive)
 {
     char *text = NULL, path[4096];
@@ -348,8 +352,10 @@ int ImportKeysEx(unsigned char kbd, const char *str, int additive)
         fclose(f);
         s = text;
     }
+    while (isspace((unsigned char)*s)) s++;
+    if (*s && (err = import_xml(kbd, s, 0))) { free(text); return done(err, 0); }
     if (!additive) reset_keyboard(kbd);
-    err = import_xml(kbd, s);
+    err = *s ? import_xml(kbd, s, 1) : 0;
     free(text);
     if (err) return done(err, 0);
     return done(0, 1);

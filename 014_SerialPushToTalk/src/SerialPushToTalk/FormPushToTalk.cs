@@ -1164,6 +1164,8 @@ namespace SerialPushToTalk
                 // on this UI thread.
                 autoEventOnExit.WaitOne(5000, false);
                 AddToList("Bye", FormPushToTalk.DisplayLogLevel.INFO);
+                // Hidden here, on the UI thread: under Mono the finalizer's hiding spins in the tray code.
+                notifyIcon.Visible = false;
                 Application.Exit();
             }
 
