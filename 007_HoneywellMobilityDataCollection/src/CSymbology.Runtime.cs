@@ -8,11 +8,8 @@ namespace Honeywell.Mobility.DataCollection
     /// </summary>
     public partial class CSymbology
     {
-        private int bcrHandle;
-
         public CSymbology(int handle)
         {
-            bcrHandle = handle;
         }
 
         public enum addOn2DigitsActive { }
@@ -156,11 +153,8 @@ namespace Honeywell.Mobility.DataCollection
     /// </summary>
     public partial class CSymbologyOptions
     {
-        private int bcrHandle;
-
         public CSymbologyOptions(int handle)
         {
-            bcrHandle = handle;
         }
 
         public enum enableMulticode { }

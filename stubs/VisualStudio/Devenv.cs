@@ -240,7 +240,7 @@ namespace VisualStudio
         // The members 001 never calls.
         public string Name => throw new NotImplementedException();
         public string FileName => throw new NotImplementedException();
-        public string Version => "9.0";
+        public string Version => throw new NotImplementedException();
         public object CommandBars => throw new NotImplementedException();
         public Events Events => throw new NotImplementedException();
         public AddIns AddIns => throw new NotImplementedException();

@@ -22,7 +22,7 @@
 #define NO_MORE_PORTS 1
 
 typedef struct { int type, port, symbology, code, length; char data[4096]; } Message;
-typedef struct { int open, closed, first_port, last_port, post_read; unsigned size; long offset; int next_port; Message msgs[MAXMSG]; int nmsg; } Reader;
+typedef struct { int open, closed, first_port, last_port; unsigned size; long offset; int next_port; Message msgs[MAXMSG]; int nmsg; } Reader;
 typedef struct { unsigned char cmd[260]; int size; } Setting;
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
@@ -54,7 +54,7 @@ int ITCSCAN_Open(int *handle, const char *device, unsigned size)
     for (h = 1; h <= MAXREADERS && readers[h].open; h++) ;
     if (h > MAXREADERS) { pthread_mutex_unlock(&lock); return ERR_NO_DEVICE; }
     memset(&readers[h], 0, sizeof readers[h]);
-    readers[h] = (Reader){ 1, 0, first, last, 0, size, feed_size(), 0, { { 0 } }, 0 };
+    readers[h] = (Reader){ 1, 0, first, last, size, feed_size(), 0, { { 0 } }, 0 };
     *handle = h;
     pthread_mutex_unlock(&lock);
     return 0;
@@ -169,10 +169,8 @@ int ITCSCAN_GetNotificationValues(intptr_t token, int *port, char *port_name, ch
 
 int ITCSCAN_SetPostRead(int handle, int post_read)
 {
-    Reader *r = reader(handle);
-    if (!r) return ERR_BAD_HANDLE;
-    r->post_read = post_read;
-    return 0;
+    (void)post_read;
+    return reader(handle) ? 0 : ERR_BAD_HANDLE;
 }
 
 int ITCSCAN_GetNumPorts(int handle, int *n)

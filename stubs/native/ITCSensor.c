@@ -22,7 +22,7 @@ typedef struct { float heading; int field; float pitch, roll, yaw, gx, gy, gz; }
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static pthread_cond_t changed = PTHREAD_COND_INITIALIZER;
 static pthread_t producer;
-static int initialized, running, enabled[5], correction;
+static int initialized, running, enabled[5];
 static unsigned interval = 100;
 static float delta_heading = 1, delta_orientation = 1, delta_acceleration = 0.05f;
 static SensorData queue[64];
@@ -164,7 +164,7 @@ float ITCGetAccelerationMinimumNotifyDelta(void) { return delta_acceleration; }
 void ITCGetAccelerationMinimumNotifyDeltaInternalCSharp(float *v) { *v = delta_acceleration; }
 unsigned ITCGetSensorDataUpdateInterval(void) { return interval; }
 void ITCSetSensorDataUpdateInterval(unsigned v) { interval = v; }
-void ITCSetSensorApplicationCorrection(int c) { correction = c; stub_write_int("sensor_correction", c); }
+void ITCSetSensorApplicationCorrection(int c) { stub_write_int("sensor_correction", c); }
 
 /* The device has a compass, an orientation sensor and an accelerometer; no pedometer. */
 void GetCapability(unsigned id, int *available, int *on)

@@ -25,7 +25,7 @@ typedef struct {
     unsigned short wReserved1;
 } DCB;
 
-static struct { int open, fd, tty, dtr, rts; long in_offset; char in[4200]; DCB dcb; COMMTIMEOUTS timeouts; } ports[MAXHANDLES];
+static struct { int open, fd, tty; long in_offset; char in[4200]; DCB dcb; COMMTIMEOUTS timeouts; } ports[MAXHANDLES];
 static struct { int used; char type[16], module[256]; int index; } devices[MAXHANDLES];
 
 static int fail(int code) { errno = code; return 0; }
@@ -128,13 +128,11 @@ int GetCommTimeouts_Interop(int h, COMMTIMEOUTS *t)
     return ok(1);
 }
 
-/* SETRTS 3, CLRRTS 4, SETDTR 5, CLRDTR 6; the others are accepted. */
+/* Functions 1 to 9 (SETRTS 3, CLRRTS 4, SETDTR 5, CLRDTR 6, ...) are accepted; nothing reads the lines. */
 int EscapeCommFunction_Interop(int h, int function)
 {
     if (!valid(h)) return fail(ERROR_INVALID_HANDLE);
     if (function < 1 || function > 9) return fail(ERROR_INVALID_PARAMETER);
-    if (function == 3 || function == 4) ports[h].rts = function == 3;
-    if (function == 5 || function == 6) ports[h].dtr = function == 5;
     return ok(1);
 }
 

@@ -86,10 +86,8 @@ int GetSystemPowerStatusEx(SYSTEM_POWER_STATUS_EX *status, int update)
     memset(status, 0, sizeof *status);
     status->ACLineStatus = (unsigned char)docked;
     status->BatteryFlag = docked ? 8 : 1;
-    status->BatteryLifePercent = 80;
     status->BatteryLifeTime = status->BatteryFullLifeTime = 0xFFFFFFFF;
     status->BackupBatteryFlag = 1;
-    status->BackupBatteryLifePercent = 100;
     status->BackupBatteryLifeTime = status->BackupBatteryFullLifeTime = 0xFFFFFFFF;
     errno = 0;
     return 1;

@@ -427,7 +427,7 @@ namespace Intermec.Device
             {
                 float Heading = 0;
                 int MagneticFieldStrength = 0;
-                // This is a fresh read on each property access. Only GSL_OK yields data; any other
+                // This is a fresh read on each property access. Only GSL_NO_ERROR yields data; any other
                 // status throws SensorException with the status name.
                 GSLwrapper.retvals RetVal = GSLwrapper.ITCGetCompass( ref Heading, ref MagneticFieldStrength );
                 if ( RetVal ==  GSLwrapper.retvals.GSL_NO_ERROR )
@@ -454,7 +454,7 @@ namespace Intermec.Device
                 float Roll = 0;
                 float Pitch = 0;
                 float Yaw = 0;
-                // This is a fresh read on each property access. Only GSL_OK yields data; any other
+                // This is a fresh read on each property access. Only GSL_NO_ERROR yields data; any other
                 // status throws SensorException with the status name.
                 GSLwrapper.retvals RetVal = GSLwrapper.ITCGetOrientation( ref Roll, ref Pitch, ref Yaw );
                 if ( RetVal ==  GSLwrapper.retvals.GSL_NO_ERROR )
@@ -481,7 +481,7 @@ namespace Intermec.Device
                 float GForceX = 0;
                 float GForceY = 0;
                 float GForceZ = 0;
-                // This is a fresh read on each property access. Only GSL_OK yields data; any other
+                // This is a fresh read on each property access. Only GSL_NO_ERROR yields data; any other
                 // status throws SensorException with the status name.
                 GSLwrapper.retvals RetVal = GSLwrapper.ITCGetAcceleration( ref GForceX, ref GForceY, ref GForceZ ) ;
                 if( RetVal == GSLwrapper.retvals.GSL_NO_ERROR )
