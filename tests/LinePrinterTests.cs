@@ -229,17 +229,23 @@ namespace Tests
             listener.Stop();
         }
 
-        [Fact]
-        public void PrintsThroughTheNPCPDriverAndReleasesIt()
+        /// <summary>A job with bold and a form feed; returns what a printer with no init sequence receives.</summary>
+        static string PrintBoldAndFormFeed(LinePrinter lp)
         {
-            Stubs.Reset();
-            var lp = new LinePrinter(Config(), "NpcpPrinter");
             lp.Open();
             lp.BoldOn(); lp.Write("B"); lp.BoldOff();
             lp.NewLine();
             lp.FormFeed();
             lp.Close();
-            Assert.Equal(Esc + "F" + Esc + "!\0" + Esc + "F" + Esc + "E" + "B" + Esc + "F" + "\r\n" + Esc + "F" + Esc + "!\0" + Esc + "F" + "\f", Printed("npc1"));
+            return Esc + "F" + Esc + "!\0" + Esc + "F" + Esc + "E" + "B" + Esc + "F" + "\r\n" + Esc + "F" + Esc + "!\0" + Esc + "F" + "\f";
+        }
+
+        [Fact]
+        public void PrintsThroughTheNPCPDriverAndReleasesIt()
+        {
+            Stubs.Reset();
+            var lp = new LinePrinter(Config(), "NpcpPrinter");
+            Assert.Equal(PrintBoldAndFormFeed(lp), Printed("npc1"));
             int other = SerialPort.RegisterDevice("NPC", 1, "other.dll", 0);     // the job released the driver's name
             lp = new LinePrinter(Config(), "NpcpPrinter");
             var e = Assert.Throws<LinePrinterException>(() => lp.Open());
@@ -285,12 +291,7 @@ namespace Tests
             lp = new LinePrinter(Config(), "IrDAPrinter");
             var warnings = new List<int>();
             lp.WarningMessageEventEx += (s, a) => warnings.Add(a.ErrorCode);
-            lp.Open();
-            lp.BoldOn(); lp.Write("B"); lp.BoldOff();
-            lp.NewLine();
-            lp.FormFeed();
-            lp.Close();
-            Assert.Equal(Esc + "F" + Esc + "!\0" + Esc + "F" + Esc + "E" + "B" + Esc + "F" + "\r\n" + Esc + "F" + Esc + "!\0" + Esc + "F" + "\f", Printed("irda-0000abcd"));
+            Assert.Equal(PrintBoldAndFormFeed(lp), Printed("irda-0000abcd"));
             Assert.Equal(new[] { 2 }, warnings);                 // the printer's reply
         }
 
