@@ -15,6 +15,7 @@ namespace Tests
             var tone = new Tone(1000, 20, Tone.VOLUME.LOUD);
             Assert.Equal(0x01910000, tone.Play());
             Assert.Equal(0x01910000, Tone.Play(1200, 30, Tone.VOLUME.LOW));
+            Assert.Equal(0x01910000, Tone.Play(1100, 10, Tone.VOLUME.MUTE));      // a rest
             Assert.Equal(0x01910000, tone.Play(900, 15));
             Assert.Equal(0x01910000, Tone.Pause(10));
             Assert.Equal(new[] { "1000 20 7", "1200 30 2", "900 15 7" }, Stubs.Lines("tones.log"));
@@ -45,7 +46,11 @@ namespace Tests
             tone.CurrentVolume = Tone.VOLUME.UNMUTE;
             Assert.Equal(Tone.VOLUME.LOW, tone.CurrentVolume);
             tone.Play();
-            Assert.Equal(new[] { "1000 10 2" }, Stubs.Lines("tones.log"));
+            var physical = new Tone(1000, 10, 7);
+            physical.CurrentVolume = Tone.VOLUME.MUTE;
+            physical.CurrentVolume = Tone.VOLUME.UNMUTE;
+            physical.Play();
+            Assert.Equal(new[] { "1000 10 2", "1000 10 7" }, Stubs.Lines("tones.log"));
         }
 
         [Fact]
@@ -75,6 +80,7 @@ namespace Tests
             var poly = new PolyTone(500, 10, 4, 700, 10, 7);
             Assert.Equal(2, poly.Count);
             Assert.True(poly.IsPlayable);
+            poly.CurrentVolume = PolyTone.VOLUME.UNMUTE;    // never muted: the level stays
             Assert.Equal(0x01910000, poly.Play());
             Assert.Equal("SDK function succeeded.", poly.LastResultMessage);
             var mixed = new PolyTone(new object[] { 800, 10, Tone.VOLUME.LOUD, 900, 10, 5 });
@@ -139,9 +145,9 @@ namespace Tests
         public void ReportsConnectAndDisconnect()
         {
             Stubs.Reset();
+            var seen = new List<bool>();
             using (var relay = new RelayOptical())
             {
-                var seen = new List<bool>();
                 relay.OptoConnection += (s, e) => seen.Add(e.Connected);
                 Assert.True(relay.DeviceConnected);
                 Stubs.PumpUntil(() => false, 200);
@@ -151,6 +157,9 @@ namespace Tests
                 Stubs.Set("opto_connected", 1);
                 Assert.True(Stubs.PumpUntil(() => seen.Count > 0 && seen[seen.Count - 1]));
             }
+            seen.Clear();
+            Stubs.Set("opto_connected", 0);     // disposed: the connection thread has ended
+            Assert.False(Stubs.PumpUntil(() => seen.Count > 0, 500));
         }
     }
 }

@@ -98,16 +98,21 @@ namespace Intermec.Device.Audio
 
                 if (VOLUME.UNMUTE == value)
                 {
-                    // UNMUTE always copies the saved volume back, even when the PolyTone is not
-                    // muted.
-                    _CurrentVolume = _RestoreVolume;
+                    // As in Tone, UNMUTE copies the saved volume back only while muted.
+                    if (Tone.VOLUME.MUTE == _CurrentVolume)
+                    {
+                        _CurrentVolume = _RestoreVolume;
+                    }
                     ForwardToTone = false;
                 }
                 else if (VOLUME.MUTE == value)
                 {
                     ForwardToTone = false;
-                    _RestoreVolume = _CurrentVolume;
-                    _CurrentVolume = Tone.VOLUME.MUTE;
+                    if (Tone.VOLUME.MUTE != _CurrentVolume)
+                    {
+                        _RestoreVolume = _CurrentVolume;
+                        _CurrentVolume = Tone.VOLUME.MUTE;
+                    }
                 }
                 else if (Tone.VOLUME.MUTE == _CurrentVolume)
                 {
@@ -379,10 +384,12 @@ namespace Intermec.Device.Audio
                     {
                         foreach (Tone Tn in ToneList)
                         {
-                            // Only the last tone's result is kept. An error result from an earlier
-                            // tone is overwritten, unless that tone has EnableExceptions set and
-                            // throws.
-                            ResultSingle =  Tn.Play();
+                            // Every tone is played, and the first error result is the one kept.
+                            int TnResult = Tn.Play();
+                            if (!Tone.IsResultError(ResultSingle))
+                            {
+                                ResultSingle = TnResult;
+                            }
                         }
                         _LastResultMessage = NativeSdkError.MapToMessage(ResultSingle);
                     }

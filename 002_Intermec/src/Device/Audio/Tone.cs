@@ -226,9 +226,12 @@ namespace Intermec.Device.Audio
                 // The raw value, not the clamped one, is used for the enum. PhysicalToEnumVolume
                 // does its own clamping, except for values at or below OFF.
                 _PhysicalVolume = FilterVolume(value);
-                // This setter does not change _Type, so a tone built with a physical volume stays
-                // UNKNOWN. The Play methods check for a zero volume on their own.
                 _CurrentVolume = PhysicalToEnumVolume(value);
+                // A level is set, so a later MUTE saves it instead of starting from VERY_LOUD.
+                if (TONE_TYPE.UNKNOWN == _Type)
+                {
+                    _Type = TONE_TYPE.AUDIBLE;
+                }
             }
         }
         /// <summary>
@@ -908,11 +911,16 @@ namespace Intermec.Device.Audio
         /// <returns>SDK result code of the call</returns>
         public static int Play(int Pitch, int Duration, VOLUME Vol)
         {
+            // MUTE is a rest, as in the instance Play methods.
+            if (VOLUME.MUTE == Vol)
+            {
+                return Pause(Duration);
+            }
             int Volume = EnumToPhysicalVolume(Vol);
 
             int ConvertedVol;
-            // Here MUTE and UNMUTE have no saved level to fall back on, so they sound at the
-            // loudest device level.
+            // UNMUTE has no saved level to fall back on here, so it sounds at the loudest device
+            // level.
             if (Volume == -1)
             {
                 ConvertedVol = DEVICE_VOLUME.VERY_LOUD;

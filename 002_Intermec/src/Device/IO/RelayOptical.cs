@@ -32,9 +32,16 @@ namespace Intermec.Device.IO
 		{
 			if (workerThread != null)
 			{
-				// The poll thread loops forever, so aborting it is the only way it stops; the
-				// connection thread is not aborted here.
+				// Both threads loop forever, so aborting them is the only way they stop.
 				workerThread.Abort ();
+			}
+			if (workerThreadConnect != null)
+			{
+				workerThreadConnect.Abort ();
+			}
+			if (disposing)
+			{
+				FormsCtrl.Dispose ();
 			}
 
 			// ITCOptoClose is called only when the DLL files were found; otherwise the P/Invoke
@@ -579,7 +586,7 @@ namespace Intermec.Device.IO
 		//
 		// First pass flag for the connection wait thread
 		//
-		static bool ThreadFirstPass = true;
+		bool ThreadFirstPass = true;
 
 		//
 		// Connection wait thread
