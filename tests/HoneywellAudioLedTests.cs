@@ -16,6 +16,7 @@ namespace Tests
             var tone = new HTone(1000, 20, HTone.VOLUME.LOUD);
             Assert.Equal(0x01910000, tone.Play());
             Assert.Equal(0x01910000, HTone.Play(1200, 30, HTone.VOLUME.LOW));
+            Assert.Equal(0x01910000, HTone.Play(1100, 10, HTone.VOLUME.MUTE));    // a rest
             tone.PhysicalVolume = 9;
             tone.Play(800);
             Assert.Equal(0x01910000, tone.Rest(10));
@@ -34,7 +35,11 @@ namespace Tests
             tone.Play();
             tone.CurrentVolume = HTone.VOLUME.UNMUTE;
             tone.Play(99999);
-            Assert.Equal(new[] { "6000 10 5" }, Stubs.Lines("tones.log"));
+            var physical = new HTone(1000, 10, 7);
+            physical.CurrentVolume = HTone.VOLUME.MUTE;
+            physical.CurrentVolume = HTone.VOLUME.UNMUTE;
+            physical.Play();
+            Assert.Equal(new[] { "6000 10 5", "1000 10 7" }, Stubs.Lines("tones.log"));
         }
 
         [Fact]

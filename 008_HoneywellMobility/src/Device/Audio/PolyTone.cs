@@ -93,18 +93,23 @@ namespace Honeywell.Mobility.Device.Audio
 
 				if(VOLUME.UNMUTE == value)
 				{
-					// Unlike Tone, UNMUTE restores the saved level even when the volume is not
-					// muted, and it does not push that level to the tones.
-					_CurrentVolume = _RestoreVolume;
+					// As in Tone, UNMUTE restores the saved level only while muted, and it does
+					// not push that level to the tones.
+					if(Tone.VOLUME.MUTE == _CurrentVolume)
+					{
+						_CurrentVolume = _RestoreVolume;
+					}
 					ForceVolume = false;
 				}
 				else if(VOLUME.MUTE == value)
 				{
 					ForceVolume = false;
-					// Calling MUTE twice saves MUTE as the restore level, so a later UNMUTE stays
-					// muted.
-					_RestoreVolume = _CurrentVolume;
-					_CurrentVolume = Tone.VOLUME.MUTE;
+					// A repeated MUTE keeps the saved level.
+					if(Tone.VOLUME.MUTE != _CurrentVolume)
+					{
+						_RestoreVolume = _CurrentVolume;
+						_CurrentVolume = Tone.VOLUME.MUTE;
+					}
 				}
 				else if(Tone.VOLUME.MUTE == _CurrentVolume)
 				{
@@ -350,9 +355,13 @@ namespace Honeywell.Mobility.Device.Audio
 					{
                         foreach (Tone T in ToneList)
                         {
-                            // Each tone blocks while it plays, and only the last tone's result is
-                            // kept, so an earlier failure is hidden unless that tone throws.
-                            NativeResult = T.Play();							
+                            // Each tone blocks while it plays; the first failure is the result
+                            // kept.
+                            int ToneResult = T.Play();
+                            if (!NativeSdkError.IsError(NativeResult))
+                            {
+                                NativeResult = ToneResult;
+                            }
                         }
                     
 						_LastResultMessage = NativeSdkError.MapToMessage(NativeResult);						

@@ -348,6 +348,9 @@ namespace Honeywell.Mobility.Device.Audio
 				// The enum level is derived from the raw value, which PhysicalToEnumVolume clamps
 				// again.
 				_CurrentVolume = PhysicalToEnumVolume(value);
+				// A level is set, so a later MUTE saves it instead of starting from VERY_LOUD.
+				if (TONE_TYPE.UNKNOWN == _Type)
+					_Type = TONE_TYPE.AUDIBLE;
 			}
 		}
 
@@ -1105,6 +1108,9 @@ namespace Honeywell.Mobility.Device.Audio
         /// <returns></returns>
         public static int Play(int Pitch, int Duration, VOLUME Vol)
 		{
+			// MUTE is a rest, as in the instance Play methods.
+			if (VOLUME.MUTE == Vol)
+				return Pause(Duration);
 			int V = EnumToPhysicalVolume(Vol);
 			if (-1 == V)
 				V = DEVICE_VOLUME.VERY_LOUD;
