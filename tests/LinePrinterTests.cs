@@ -88,6 +88,7 @@ namespace Tests
             lp.HeaderEventEx += (s, e) => lp.WriteLn("H" + lp.PageNumber);
             lp.FooterEventEx += (s, e) => lp.WriteLn("F");
             lp.Open();
+            lp.BoldOn();                                        // still on after each header
             for (int i = 1; i <= 4; i++) lp.WriteLn("L" + i);
             Assert.Equal(2u, lp.PageNumber);
             Assert.False(lp.LineWillFit());                    // the page is full
@@ -97,7 +98,9 @@ namespace Tests
             lp.FormFeed();
             lp.Close();
             string text = Printed().Replace(Esc + "!\0", "").Replace(Esc + "F", "");
-            Assert.Equal("H1\r\nL1\r\nL2\r\nF\r\n\f" + "H2\r\nL3\r\nL4\r\nF\r\n\f" + "H3\r\nL5\r\n\r\nF\r\n\f", text);
+            string b = Esc + "E";
+            Assert.Equal("H1\r\n" + b + b + "L1\r\nL2\r\nF\r\n" + b + "\f" + "H2\r\n" + b + "L3\r\nL4\r\nF\r\n" + b + "\f"
+                + "H3\r\n" + b + "L5\r\n\r\nF\r\n" + b + "\f", text);
         }
 
         [Fact]
@@ -162,7 +165,7 @@ namespace Tests
 
             listener = Printer("V1.2 64K", received = new List<byte>());
             port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            Assert.Equal("V1.2 64K", new LinePrinter(Config(), "NetworkPrinter").GetConfiguration("127.0.0.1", port));
+            Assert.Equal("V1.2 64K", new LinePrinter(Config(), "NetworkPrinter").GetConfiguration("", port));    // the configured address
             lock (received) Assert.Equal(new byte[] { 27, 99 }, received);
             listener.Stop();
         }
@@ -284,6 +287,7 @@ namespace Tests
             var lp = new LinePrinter(Config(), "IrDAPrinter");
             var e = Assert.Throws<LinePrinterException>(() => lp.Open());
             Assert.Equal("IRDA ERROR: -2147220223 in Open", e.Message);
+            Assert.False(LinePrinter.StillPrinting);            // no job is left running
             lp.Close();
 
             Stubs.Set("irda", "0000abcd Printer");
@@ -302,6 +306,10 @@ namespace Tests
             Assert.Equal((LinePrinterException.ErrorTypes.CONFIG_ERROR, -2147220222), (e.ErrorType, e.ErrorCode));
             e = Assert.Throws<LinePrinterException>(() => LinePrinter.EnumeratePrinters(Path.Combine(Stubs.Dir, "missing.xml")));
             Assert.Equal(LinePrinterException.ErrorTypes.CONFIG_ERROR, e.ErrorType);
+            string config = Config();
+            File.WriteAllText(config, File.ReadAllText(config).Replace("FormatVersion = 1.0", ""));
+            e = Assert.Throws<LinePrinterException>(() => new LinePrinter(config, "FilePrinter").Open());
+            Assert.Equal((LinePrinterException.ErrorTypes.CONFIG_ERROR, -2147220222), (e.ErrorType, e.ErrorCode));
         }
     }
 

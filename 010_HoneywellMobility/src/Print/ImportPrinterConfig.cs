@@ -197,15 +197,15 @@ namespace Honeywell.Mobility.Print
                                         break;
 
                                     case "IPMAXWRITESIZE":
-                                        portSet.IRMaxWriteSize.Put(xtrReader.Value);
+                                        portSet.IPMaxWriteSize.Put(xtrReader.Value);
                                         break;
 
                                     case "IPMAXREADSIZE":
-                                        portSet.IRMaxReadSize.Put(xtrReader.Value);
+                                        portSet.IPMaxReadSize.Put(xtrReader.Value);
                                         break;
 
                                     case "IPDATAWRITETIMEOUT":
-                                        portSet.IRDataWriteTimeout.Put(xtrReader.Value);
+                                        portSet.IPDataWriteTimeout.Put(xtrReader.Value);
                                         break;
 
                                     case "IPWRITEINTERVALTIMEOUT":
@@ -265,7 +265,7 @@ namespace Honeywell.Mobility.Print
                                         break;
 
                                     case "IRWRITEINTERVALTIMEOUT":
-                                        portSet.IPWriteIntervalTimeout.Put(xtrReader.Value);
+                                        portSet.IRWriteIntervalTimeout.Put(xtrReader.Value);
                                         break;
 
                                     case "IRREADINTERVALTIMEOUT":
@@ -635,7 +635,7 @@ namespace Honeywell.Mobility.Print
                 {
                     xtrReader.Value.Trim();
 
-                    if ((xtrReader.NodeType != XmlNodeType.Text) && (xtrReader.Value.IndexOf(FORMATVERSION) >= 0))
+                    if ((xtrReader.NodeType != XmlNodeType.Text) || (xtrReader.Value.IndexOf(FORMATVERSION) < 0))
                     {
                         throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find FormatVersion = 1.0 text.");
                     }

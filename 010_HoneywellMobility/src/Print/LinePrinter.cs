@@ -663,6 +663,12 @@ namespace Honeywell.Mobility.Print
                 // The original exception is mapped to a LinePrinterException and always rethrown.
                 // Open has no failure return value.
                 errret = ExceptionHandler(E, MethodIdentification.Open, "Open");
+                // A failed open leaves no job: the port is released, and Close, with no job
+                // started, drops the shared engine and the NPCP subscription.
+                bStarted = false;
+                LinePrinter.SetstillPrinting(false);
+                try { CommEng.ClosePort(); } catch (Exception) { }
+                Close();
                 throw (errret);
             }	// End of main catch
         }	// End of method OpenHelper
@@ -1988,12 +1994,19 @@ namespace Honeywell.Mobility.Print
 					returnValue = 1;
 
 					CommEng.ResetBuffer();
+					// The header ran in normal font; any other font of the caller's goes back to
+					// the printer ahead of the caller's text.
+					if ((fft != LinePrinter.FontTypeFlags.FT_NORMAL) || (ffs != LinePrinter.FontStyleFlags.FS_NORMAL)
+						|| (ffe != LinePrinter.FontEffectFlags.FE_NORMAL))
+					{
+						FontSelect(fft, ffs, ffe);
+					}
 				}	// End of IF(((CommEng.PrintableLines == 0)  ...
 				
 				CommEng.RestoreBuffer();
 				
-				// Put back the caller's font after the header ran in normal font, so text written
-				// after the header keeps its attributes.
+				// Put back the caller's font flags as well, so text written after the header
+				// keeps its attributes.
 				currentFontType = fft;
 				currentFontStyle = ffs;
 				currentFontEffect = ffe;
