@@ -26,6 +26,11 @@ namespace Tests
             Stubs.Reset();
             Stubs.Set("docked", docked ? 1 : 0);
             if (File.Exists(WatchFile)) File.Delete(WatchFile);
+            Plug();
+        }
+
+        void Plug()
+        {
             File.Delete("/dev/ttyUSBPTTtest");                          // a link an earlier dock left
             socat = Process.Start(new ProcessStartInfo("socat",
                 "pty,raw,echo=0,link=/dev/ttyUSBPTTtest pty,raw,echo=0,link=" + dock) { UseShellExecute = false });
@@ -118,6 +123,8 @@ namespace Tests
             Process.Start("ln", "-sfn /nonexistent /dev/ttyUSBPTTtest").WaitForExit();   // listed, but nothing behind it
             form = new FormPushToTalk();
             Assert.StartsWith("Retrying port - ", Text("labelDockStatus"));
+            Plug();                                                 // the port can be opened now
+            Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "Ready", 8000));
         }
 
         [Fact]
@@ -125,12 +132,10 @@ namespace Tests
         {
             Dock(true);
             form = new FormPushToTalk();
-            // The port monitor's first round reports the dock; after it the screen is the data's.
-            Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "Unit is docked"));
             SendFromDock("+PTT=P\r\n");
-            Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "TALK"));
+            Assert.True(Stubs.PumpUntil(() => Text("labelPptTalkStatus") == "TALK"));
             SendFromDock("AT\r\n+PTT=R\r\n");
-            Assert.True(Stubs.PumpUntil(() => Text("labelDockStatus") == "LISTEN"));
+            Assert.True(Stubs.PumpUntil(() => Text("labelPptTalkStatus") == "LISTEN"));
             Assert.Equal(new[] { "down 0x72", "up 0x72" }, Stubs.Lines("keys.log"));
 
             File.WriteAllText(lines, "DSR");                         // the dock raises DSR

@@ -500,10 +500,9 @@ namespace SerialPushToTalk
 
             foreach (string port in ports)
             {
-                // This is a containment test, not equality: the configured name matches if any
-                // reported port name appears inside it. For example, "COM1:" matches a reported
-                // "COM1".
-                if (comPort.IndexOf(port) > -1)
+                // The names are compared without a trailing colon, so "COM1:" matches a reported
+                // "COM1" and "COM10:" does not. With no port configured, none matches.
+                if (comPort != null && comPort.TrimEnd(':') == port.TrimEnd(':'))
                 {
                     Helpers.LogDebug(string.Format(" Port {0} exists", comPort));
                     return true;
@@ -660,7 +659,8 @@ namespace SerialPushToTalk
                         catch (Exception e)
                         {
                             // A failure in building or opening the port is reported on screen with
-                            // the time, and the monitor keeps polling.
+                            // the time; the port is dropped, so the monitor's next poll retries it.
+                            ShutdownPort();
                             this.KeepPortMonitorGoing = true;
                             dockScreenStatus = string.Format("Retrying port - {0}", DateTime.Now.ToLongTimeString());
                             this.labelDockStatus.Invoke(new MethodInvoker(UpdateDockScreenStatus));
@@ -827,18 +827,18 @@ namespace SerialPushToTalk
             {
                 //down
                 SendKeyToOs(true);
-                dockScreenStatus = "TALK";
+                pttScreenStatus = "TALK";
 
             }
             else if (data.IndexOf("+PTT=R") > -1)
             {
                 //up
                 SendKeyToOs(false);
-                dockScreenStatus = "LISTEN";
+                pttScreenStatus = "LISTEN";
             }
 
             Helpers.LogDebug("Data : " + data);
-            labelDockStatus.Invoke(new MethodInvoker(UpdateDockScreenStatus));
+            labelPptTalkStatus.Invoke(new MethodInvoker(UpdatePttScreenStatus));
                     
         }
 
@@ -1102,7 +1102,10 @@ namespace SerialPushToTalk
                 // The icon is loaded from the executable's folder. If that fails, a message box is
                 // shown and the form runs without a tray icon.
                 string ico = this.GetCurrentDirectory() + @"\Intermec.ico";
-                notifyIcon.Icon = new Icon(new FileStream(ico, FileMode.Open));
+                using (FileStream icoStream = new FileStream(ico, FileMode.Open))
+                {
+                    notifyIcon.Icon = new Icon(icoStream);
+                }
                 notifyIcon.Visible = true;
 
                 notifyIcon.Click += new System.EventHandler(this.notifyIcon_Click);
@@ -1156,13 +1159,13 @@ namespace SerialPushToTalk
 
                 Helpers.LogDebug("App exit - menuItemQuit_Click");
                 AddToList("Waiting on cleanup", FormPushToTalk.DisplayLogLevel.INFO);
-                // This pumps queued UI calls so the monitor thread is not left waiting in Invoke
-                // while this thread waits on the event.
-                Application.DoEvents();
                 // This waits at most 5 s for the monitor loop to finish its current pass and
-                // signal. DoEvents first lets any Invoke that the monitor thread is blocked on run
-                // on this UI thread.
-                autoEventOnExit.WaitOne(5000, false);
+                // signal, pumping queued UI calls meanwhile so the monitor thread is not left
+                // waiting in Invoke while this thread waits on the event.
+                for (int waited = 0; waited < 5000 && !autoEventOnExit.WaitOne(100, false); waited += 100)
+                {
+                    Application.DoEvents();
+                }
                 AddToList("Bye", FormPushToTalk.DisplayLogLevel.INFO);
                 // Hidden here, on the UI thread: under Mono the finalizer's hiding spins in the tray code.
                 notifyIcon.Visible = false;

@@ -104,6 +104,10 @@ namespace SerialPushToTalk
                 {
                     return false;
                 }
+                finally
+                {
+                    ourKey.Close();
+                }
 
             }
             else
