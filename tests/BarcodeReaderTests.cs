@@ -14,7 +14,8 @@ namespace Tests
         [Fact]
         public void OpensAndClosesAScanner()
         {
-            using (var all = new BarcodeReader())
+            BarcodeReader all;
+            using (all = new BarcodeReader())
             {
                 Assert.NotEqual(0, all.CurrentBCHandle);
                 Assert.Equal(2, all.NumgerOfPort);
@@ -24,6 +25,7 @@ namespace Tests
                 external.Dispose();
                 Assert.Equal(0, external.CurrentBCHandle);
             }
+            Assert.Equal(0, all.CurrentBCHandle);                   // the using block closed it
         }
 
         [Fact]
@@ -123,13 +125,16 @@ namespace Tests
                 reader.GetPortInfo(info);
                 Assert.Equal(new[] { "Internal", "External" }, new[] { info[0].PortName, info[1].PortName });
                 Assert.Equal(("Imager", 2, "Enabled"), (info[0].PortDeviceType, info[0].PortStateId, info[0].PortStateName));
+                var one = new BarcodeReader.PortInfo[1];
+                reader.GetPortInfo(one);                            // room for the first port only
+                Assert.Equal("Internal", one[0].PortName);
 
                 int port = 0;
                 Assert.Equal(0, reader.GetFirstPortID(ref port));
                 Assert.Equal(1, port);
-                Assert.Equal(0, reader.GetNextPortID(ref port));
+                Assert.Equal(1, reader.GetNextPortID(ref port));
                 Assert.Equal(2, port);
-                Assert.Equal(1, reader.GetNextPortID(ref port));    // no third port
+                Assert.Equal(0, reader.GetNextPortID(ref port));    // no third port
 
                 Assert.Equal(0, reader.SetPortState(2, (int)BarcodeReader.PortState.Enabled));
                 int state = 0;

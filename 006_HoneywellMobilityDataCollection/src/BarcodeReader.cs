@@ -9,7 +9,7 @@ namespace Honeywell.Mobility.DataCollection
 	/// Managed barcode reader wrapper.
 	/// </summary>                                                    
 
-    public partial class BarcodeReader : Component
+    public partial class BarcodeReader : Component, IDisposable
     {
         #region Variables
         #region Constants
@@ -38,7 +38,7 @@ namespace Honeywell.Mobility.DataCollection
         public CSymbologyOptions SymbologyOptions;
         public PortInfo[] PortInfoArray;
             
-        private static bool barCalledDispose = false;
+        private bool barCalledDispose = false;
         private string CurrentScanName = null;
         private int bcrInstanceHandle = 0;
         private System.Threading.Thread BarcodeWorkerThread = null;
@@ -175,8 +175,8 @@ namespace Honeywell.Mobility.DataCollection
         public new void Dispose()
         {
 
-            // This flag is static and so shared by all instances; the finalizer checks it to avoid
-            // disposing twice.
+            // The finalizer checks this instance's flag to avoid disposing twice. IDisposable is
+            // implemented again on this class, so a using block or a container also lands here.
             barCalledDispose = true;
             // Closing the native handle first lets the blocked GetBarcodeMessage call return
             // nonzero and end the worker loop before the join below.
@@ -549,9 +549,13 @@ namespace Honeywell.Mobility.DataCollection
             // Retrieve the number of ports.
             MyHelper.BCResult = DllImportWrapper.ITCSCAN_GetNumPorts(bcrInstanceHandle, ref myPort);
 
-            // A mismatch is only recorded; the loop still indexes myPortInfo up to myPort.
-            if ( myPort > PortInfoArray.Length )
+            // A caller's array shorter than the port count is recorded as a mismatch, and only the
+            // ports it has room for are filled.
+            if ( myPort > myPortInfo.Length )
+            {
                 MyHelper.BCResult = (int)CustomDllErrorValues.MISMATCH_PORTS;
+                myPort = myPortInfo.Length;
+            }
         
             // Get all of the port ids.
             for (int i=0; i < myPort; i++)
@@ -572,8 +576,9 @@ namespace Honeywell.Mobility.DataCollection
 
                 // Get next port ID.
                 retGetNextId = DllImportWrapper.ITCSCAN_GetNextPortID(bcrInstanceHandle, ref portId);
-                // A return of 1 before the last expected port is recorded as an enumeration error.
-                if (((retGetNextId==1) & (i < (myPort - 1))))
+                // 1 means a next port was found; anything else before the last expected port is
+                // recorded as an enumeration error.
+                if (((retGetNextId!=1) & (i < (myPort - 1))))
                     MyHelper.BCResult = (int)CustomDllErrorValues.GET_NEXT_PORT_ERROR;
             }
         }
@@ -853,12 +858,11 @@ namespace Honeywell.Mobility.DataCollection
             int retBufferSize = 200;
             byte[] retBuffer = new byte[retBufferSize];
 
-            int retSize = -1;
+            int retSize = retBufferSize;
 
             GetCommand[0] = GID;
             GetCommand[1] = FID;
 
-            // The native call receives a size of -1 rather than the buffer length.
             MyHelper.BCResult = DllImportWrapper.ITCSCAN_GetConfigInfo(pHandle, GetCommand, CommandSize, retBuffer, ref retSize);
             // The reply mirrors the write layout: the length is at byte 3 and the text starts at
             // byte 4, read from a 200-byte buffer.

@@ -19,7 +19,6 @@
 #define ERR_BAD_HANDLE (-2)
 #define ERR_BAD_ARG (-3)
 #define ERR_NO_DEVICE (-4)
-#define NO_MORE_PORTS 1
 
 typedef struct { int type, port, symbology, code, length; char data[4096]; } Message;
 typedef struct { int open, closed, first_port, last_port; unsigned size; long offset; int next_port; Message msgs[MAXMSG]; int nmsg; } Reader;
@@ -194,9 +193,9 @@ int ITCSCAN_GetNextPortID(int handle, int *port)
 {
     Reader *r = reader(handle);
     if (!r) return ERR_BAD_HANDLE;
-    if (r->next_port < r->first_port || r->next_port >= r->last_port) return NO_MORE_PORTS;
+    if (r->next_port < r->first_port || r->next_port >= r->last_port) return 0;   /* the port was the last one */
     *port = ++r->next_port;
-    return 0;
+    return 1;
 }
 
 int ITCSCAN_GetPortDetail(int handle, int port, char *device_type, char *port_name, int *state, char *state_name)
@@ -266,8 +265,8 @@ static int store(Setting *table, int *n, int max, int handle, const unsigned cha
     return 0;
 }
 
-/* Answers [GID, FID] with the stored command (value 0 when it was never set). A negative reply
-   size means the caller's buffer is big enough for any value. */
+/* Answers [GID, FID] with the stored command (value 0 when it was never set), if it fits the
+   caller's buffer. */
 static int fetch(Setting *table, int n, int handle, const unsigned char *cmd, int size, unsigned char *reply, int *reply_size)
 {
     int i;
@@ -275,7 +274,7 @@ static int fetch(Setting *table, int n, int handle, const unsigned char *cmd, in
     if (!reader(handle)) return ERR_BAD_HANDLE;
     if (size < 2) return ERR_BAD_ARG;
     for (i = 0; i < n; i++) if (table[i].cmd[0] == cmd[0] && table[i].cmd[1] == cmd[1]) s = &table[i];
-    if (*reply_size >= 0 && *reply_size < s->size) { *reply_size = s->size; return ERROR_INSUFFICIENT_BUFFER; }
+    if (*reply_size < s->size) { *reply_size = s->size; return ERROR_INSUFFICIENT_BUFFER; }
     memcpy(reply, s->cmd, s->size);
     *reply_size = s->size;
     return 0;
