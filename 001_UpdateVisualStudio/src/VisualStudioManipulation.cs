@@ -659,9 +659,10 @@ namespace UpdateVisualStudio
         {
             string path;
             // Obtain the path of the SDK installation.
+            RegistryKey key = null;
             try
             {
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Honeywell\MobilitySDK_Windows");
+                key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Honeywell\MobilitySDK_Windows");
                 if (key == null)
                 {
                     key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Honeywell\MobilitySDK_Windows");
@@ -676,6 +677,13 @@ namespace UpdateVisualStudio
             {
                 path = null;
             }
+            finally
+            {
+                if (key != null)
+                {
+                    key.Close();
+                }
+            }
 
             return path;
         }
@@ -684,9 +692,10 @@ namespace UpdateVisualStudio
         {
             string path;
             // Obtain the path of the SDK installation for the 'platformName'.
+            RegistryKey key = null;
             try
             {
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Honeywell\MobilitySDK_Windows\PlatformSDKs");
+                key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Honeywell\MobilitySDK_Windows\PlatformSDKs");
                 if (key == null)
                 {
                     key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Honeywell\MobilitySDK_Windows\PlatformSDKs");
@@ -706,6 +715,13 @@ namespace UpdateVisualStudio
             catch (System.Exception)
             {
                 path = null;
+            }
+            finally
+            {
+                if (key != null)
+                {
+                    key.Close();
+                }
             }
 
             return path;
