@@ -255,11 +255,10 @@ namespace UpdateVisualStudio
                         {
                             try
                             {
-                                String fileToAdd = aFile;
                                 // One file that fails to load is reported and skipped; the
                                 // remaining files are still added.
-                                tbTab.ToolBoxItems.Add("MyUserControl", fileToAdd, EnvDTE.vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
-                                System.Console.WriteLine("Added " + fileToAdd);
+                                tbTab.ToolBoxItems.Add("MyUserControl", aFile, EnvDTE.vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
+                                System.Console.WriteLine("Added " + aFile);
                             }
                             catch
                             {
@@ -430,16 +429,15 @@ namespace UpdateVisualStudio
         }
 
         /// <summary>
-        /// Returns the registry path of the framework root for the given type, or null. Despite
-        /// their names, the two variables hold the native path and the Wow6432Node path.
+        /// Returns the registry path of the framework root for the given type, or null.
         /// </summary>
         private static string FindFrameworkRegistryKey(DotNetFrameworkTypes type)
         {
             RegistryKey HKLM;
             RegistryKey key = null;
             string registryKeyName = null;
-            string regKeyFullFwkPath = null;
-            string regKeyCompactFwkPath = null;
+            string regKeyNativePath = null;
+            string regKeyWow64Path = null;
 
             HKLM = Registry.LocalMachine;
 
@@ -447,32 +445,32 @@ namespace UpdateVisualStudio
             {
                 case DotNetFrameworkTypes.CF:
                     {
-                        regKeyFullFwkPath = @"SOFTWARE\Microsoft\.netcompactframework";
-                        regKeyCompactFwkPath = @"SOFTWARE\Wow6432Node\Microsoft\.netcompactframework";
+                        regKeyNativePath = @"SOFTWARE\Microsoft\.netcompactframework";
+                        regKeyWow64Path = @"SOFTWARE\Wow6432Node\Microsoft\.netcompactframework";
                         break;
                     }
                 case DotNetFrameworkTypes.FF:
                     {
-                        regKeyFullFwkPath = @"SOFTWARE\Microsoft\.NETFramework";
-                        regKeyCompactFwkPath = @"SOFTWARE\Wow6432Node\Microsoft\.NETFramework";
+                        regKeyNativePath = @"SOFTWARE\Microsoft\.NETFramework";
+                        regKeyWow64Path = @"SOFTWARE\Wow6432Node\Microsoft\.NETFramework";
                         break;
                     }
             }
 
             // check for 64 bit framework registry path
-            key = HKLM.OpenSubKey(regKeyCompactFwkPath);
+            key = HKLM.OpenSubKey(regKeyWow64Path);
             if (key == null)
             {
                 // check for 32 bit framework registry path
-                key = HKLM.OpenSubKey(regKeyFullFwkPath);
+                key = HKLM.OpenSubKey(regKeyNativePath);
                 if (key != null)
                 {
-                    registryKeyName = regKeyFullFwkPath;
+                    registryKeyName = regKeyNativePath;
                 }
             }
             else
             {
-                registryKeyName = regKeyCompactFwkPath;
+                registryKeyName = regKeyWow64Path;
             }
 
             // close the framework key that was opened
@@ -490,8 +488,8 @@ namespace UpdateVisualStudio
             object PocketV2 = null;
             object PocketV3 = null;
             object fullpath = null;
-            object fullpathv2 = null;
-            object fullpathv3 = null;
+            object fullpathv30 = null;
+            object fullpathv35 = null;
 
             string sCFPath = string.Empty;
             string sFFPath = string.Empty;
@@ -548,24 +546,24 @@ namespace UpdateVisualStudio
             try
             {
                 RegistryKey fullKeyv30 = HKLM.OpenSubKey(sFFPath + @"\AssemblyFolders\MobilitySDK_Windows 3.0");
-                fullpathv2 = fullKeyv30.GetValue("");
+                fullpathv30 = fullKeyv30.GetValue("");
                 fullKeyv30.Close();
             }
             catch
             {
-                fullpathv2 = null;
+                fullpathv30 = null;
             }
             try
             {
                 RegistryKey fullKeyv35 = null;
 
                 fullKeyv35 = HKLM.OpenSubKey(sFFPath + @"\AssemblyFolders\MobilitySDK_Windows 3.5");
-                fullpathv3 = fullKeyv35.GetValue("");
+                fullpathv35 = fullKeyv35.GetValue("");
                 fullKeyv35.Close();
             }
             catch
             {
-                fullpathv3 = null;
+                fullpathv35 = null;
             }
             // Closing Registry.LocalMachine does not close the predefined root, so the later calls
             // to Registry.LocalMachine in GetInstallRootPath and GetDataPathForPlatform still
@@ -576,7 +574,7 @@ namespace UpdateVisualStudio
             {
                 System.Console.WriteLine("No CF registry paths found!!!");
             }
-            if ((fullpath == null) && (fullpathv2 == null) && (fullpathv3 == null))
+            if ((fullpath == null) && (fullpathv30 == null) && (fullpathv35 == null))
             {
                 System.Console.WriteLine("No FF registry paths found!!!");
             }
@@ -598,21 +596,21 @@ namespace UpdateVisualStudio
             {
                 addFileNamesFromFolder(ThePaths, fullpath.ToString(), 1);
             }
-            if (fullpathv2 != null)
+            if (fullpathv30 != null)
             {
-                addFileNamesFromFolder(ThePaths, fullpathv2.ToString(), 1);
+                addFileNamesFromFolder(ThePaths, fullpathv30.ToString(), 1);
             }
-            if (fullpathv3 != null)
+            if (fullpathv35 != null)
             {
-                addFileNamesFromFolder(ThePaths, fullpathv3.ToString(), 1);
+                addFileNamesFromFolder(ThePaths, fullpathv35.ToString(), 1);
             }
         }
 
-        private static void addFileNamesFromFolder(List<String> ThePaths, String RootPaths, int fOptions)
+        private static void addFileNamesFromFolder(List<String> ThePaths, String RootPath, int fOptions)
         {
             try
             {
-                System.IO.DirectoryInfo rootFolder = new DirectoryInfo(RootPaths);
+                System.IO.DirectoryInfo rootFolder = new DirectoryInfo(RootPath);
                 FileInfo[] someFiles = rootFolder.GetFiles();
                 foreach (FileInfo aFile in someFiles)
                 {
@@ -700,13 +698,12 @@ namespace UpdateVisualStudio
                 {
                     key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Honeywell\MobilitySDK_Windows\PlatformSDKs");
                 }
-                String strPlatformName = platformName;
 
                 // The key is the platform name up to the first '(', trimmed and upper-cased. For
                 // example, "Windows Mobile 6 Professional SDK (ARMV4I)" looks up "WINDOWS MOBILE 6
                 // PROFESSIONAL SDK". A trailing backslash is removed from the value because the
                 // caller joins it after a "\" of its own.
-                String[] strTokens = strPlatformName.Split('(');
+                String[] strTokens = platformName.Split('(');
                 String k = strTokens[0].ToUpper().Trim();
                 // A missing key or value throws here, and the catch turns that into null, which
                 // the caller treats as "platform not supported".
