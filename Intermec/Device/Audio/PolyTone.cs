@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Intermec.Device.Audio;
 
 namespace Intermec.Device.Audio
 {
@@ -14,10 +13,10 @@ namespace Intermec.Device.Audio
         /// <summary>
         /// These codes match the ones in Tone; NativeSdkError maps them to messages.
         /// </summary>
-        private const int RESULT_SUCCESS = 26279936;
-        private const int RESULT_NOT_SUPPORTED = -1047461852;
-        private const int RESULT_TONE_FAILED = -1047461888;
-        private const int RESULT_NOT_PLAYABLE = -1047461887;
+        private const int RESULT_SUCCESS = NativeSdkError.ITC_SUCCESS;
+        private const int RESULT_NOT_SUPPORTED = NativeSdkError.ITC_ERROR_FUNCTION_NOT_SUPPORTED;
+        private const int RESULT_TONE_FAILED = NativeSdkError.ITC_ERROR;
+        private const int RESULT_NOT_PLAYABLE = NativeSdkError.ITC_FAIL;
 
         private System.ComponentModel.Container components;
         private string _LastResultMessage = "Success";
@@ -164,7 +163,7 @@ namespace Intermec.Device.Audio
                 {
                     // Checked before any Tone is built, so an unsupported device never reaches the
                     // native tone call from here.
-                    _LastResultMessage = string.Format("Missing audio library or associated dependents.");
+                    _LastResultMessage = "Missing audio library or associated dependents.";
                     throw new AudioToneException(RESULT_TONE_FAILED, _LastResultMessage);
                 }
 
@@ -380,7 +379,7 @@ namespace Intermec.Device.Audio
                 {
                     // Mute is kept only here, not pushed to the tones, which keep their own
                     // volumes for when the PolyTone is unmuted.
-                    if ((Tone.VOLUME.MUTE != _CurrentVolume) && (0 != (int)_CurrentVolume))
+                    if ((Tone.VOLUME.MUTE != _CurrentVolume) && (Tone.VOLUME.OFF != _CurrentVolume))
                     {
                         foreach (Tone Tn in ToneList)
                         {
@@ -397,7 +396,7 @@ namespace Intermec.Device.Audio
                 else
                 {
                     ResultSingle = RESULT_NOT_PLAYABLE;
-                    _LastResultMessage = string.Format("PolyTone is not playable due to empty Tone list");
+                    _LastResultMessage = "PolyTone is not playable due to empty Tone list";
                 }
             }
             catch (System.Exception exc)
@@ -444,7 +443,7 @@ namespace Intermec.Device.Audio
             }
             else
             {
-                _LastResultMessage = string.Format("Unknown fault");
+                _LastResultMessage = "Unknown fault";
             }
         }
 

@@ -238,7 +238,7 @@ namespace Intermec {
                 // Determines the facility from err
                 //
                 private static int ITC_FACILITY(Int32 err) {
-                    return (((Int32)err & ITC_FACILITIES_MASK) >> ITC_FACILITY_BITPOS);
+                    return ((err & ITC_FACILITIES_MASK) >> ITC_FACILITY_BITPOS);
                 }
 
                 } //end class NativeSdkError

@@ -98,8 +98,8 @@ namespace Intermec.Device.Audio
 
         #region Member variables 
 
-        private const int RESULT_SUCCESS = 26279936;
-        private const int RESULT_NOT_SUPPORTED = -1047461852;
+        private const int RESULT_SUCCESS = NativeSdkError.ITC_SUCCESS;
+        private const int RESULT_NOT_SUPPORTED = NativeSdkError.ITC_ERROR_FUNCTION_NOT_SUPPORTED;
 
         static bool _EnableStaticExceptions = false;
         static NativeAudio s_Lib = new NativeAudio();
@@ -328,7 +328,7 @@ namespace Intermec.Device.Audio
             // Volume less than muted (0) is treated as muted.
             VOLUME TempVol = In;
             // Negative values count as OFF before the switch.
-            if ((int)In < (int)VOLUME.OFF)
+            if (In < VOLUME.OFF)
             {
                 TempVol = VOLUME.OFF;
             }
@@ -389,11 +389,11 @@ namespace Intermec.Device.Audio
             }
             else
             {
-                if ((int)In > (int)VOLUME.VERY_LOUD)
+                if (In > VOLUME.VERY_LOUD)
                 {
                     FilteredVol = VOLUME.VERY_LOUD;
                 }
-                else if ((int)In < (int)VOLUME.OFF)
+                else if (In < VOLUME.OFF)
                 {
                     FilteredVol = VOLUME.OFF;
                 }
@@ -643,7 +643,7 @@ namespace Intermec.Device.Audio
             CurrentPitch = Pitch;
             CurrentDuration = Duration;
             PhysicalVolume = Vol;
-            if ((int)_CurrentVolume == 0)
+            if (VOLUME.OFF == _CurrentVolume)
             {
                 _Type = TONE_TYPE.SILENT;
             }
@@ -656,7 +656,7 @@ namespace Intermec.Device.Audio
             CurrentPitch = Pitch;
             CurrentDuration = Duration;
             CurrentVolume = Vol;
-            if ((int)_CurrentVolume == 0)
+            if (VOLUME.OFF == _CurrentVolume)
             {
                 _Type = TONE_TYPE.SILENT;
             }
@@ -717,7 +717,7 @@ namespace Intermec.Device.Audio
 		{
             // The rest sleeps for the clamped Duration argument, not the stored duration, and sets
             // the result to success.
-            if (TONE_TYPE.SILENT == _Type || (int)_CurrentVolume == 0 || VOLUME.MUTE == _CurrentVolume)
+            if (TONE_TYPE.SILENT == _Type || VOLUME.OFF == _CurrentVolume || VOLUME.MUTE == _CurrentVolume)
             {
                 // A tone that is mute, off, silent, etc. is treated as a rest to prevent errors from
                 // ItcGenerateTone caused by passing zero as a volume. Instead pause for the
@@ -752,7 +752,7 @@ namespace Intermec.Device.Audio
         {
             // The volume argument is used for this call only; the stored volume and mute state are
             // not changed.
-            if (TONE_TYPE.SILENT == _Type || (int)Vol == 0 || VOLUME.MUTE == Vol)
+            if (TONE_TYPE.SILENT == _Type || VOLUME.OFF == Vol || VOLUME.MUTE == Vol)
             {
                 // A tone that is mute, off, silent, etc. is treated as a rest to prevent errors from
                 // ItcGenerateTone caused by passing zero as a volume. Instead pause for the standard tone
@@ -790,7 +790,7 @@ namespace Intermec.Device.Audio
         /// </remarks>
         public int Play(VOLUME Vol)
         {
-            if (TONE_TYPE.SILENT == _Type || (int)Vol == 0 || VOLUME.MUTE == Vol)
+            if (TONE_TYPE.SILENT == _Type || VOLUME.OFF == Vol || VOLUME.MUTE == Vol)
             {
                 // A tone that is mute, off, silent, etc. is treated as a rest to prevent errors from
                 // ItcGenerateTone caused by passing zero as a volume. Instead pause for the standard tone
@@ -830,7 +830,7 @@ namespace Intermec.Device.Audio
         /// </remarks>
 		public int Play(int Pitch)
 		{
-            if (TONE_TYPE.SILENT == _Type || (int)_CurrentVolume == 0 || VOLUME.MUTE == _CurrentVolume)
+            if (TONE_TYPE.SILENT == _Type || VOLUME.OFF == _CurrentVolume || VOLUME.MUTE == _CurrentVolume)
             {
                 // A tone that is mute, off, silent, etc. is treated as a rest to prevent errors from
                 // ItcGenerateTone caused by passing zero as a volume. Instead pause for the standard tone
@@ -857,7 +857,7 @@ namespace Intermec.Device.Audio
         /// </remarks>
         public int Play()
         {
-            if (TONE_TYPE.SILENT == _Type || (int)_CurrentVolume == 0 || VOLUME.MUTE == _CurrentVolume)
+            if (TONE_TYPE.SILENT == _Type || VOLUME.OFF == _CurrentVolume || VOLUME.MUTE == _CurrentVolume)
             {
                 // A tone that is mute, off, silent, etc. is treated as a rest to prevent errors from
                 // ItcGenerateTone caused by passing zero as a volume. Instead pause for the standard tone

@@ -49,7 +49,7 @@ namespace Intermec.Device.IO
 			if (iMissingDlls == 0)
 			{
 				ITCOptoClose ();
-			};
+			}
 			base.Dispose (disposing);
 		}
 			 		
@@ -77,7 +77,7 @@ namespace Intermec.Device.IO
 			if (iMissingDlls == 0)
 			{
 				iRelays = iAllRelays;
-				ITCSetRelays (iRelays);;
+				ITCSetRelays (iRelays);
 			}
 		}
 		
@@ -118,7 +118,7 @@ namespace Intermec.Device.IO
 			get
 			{
 				// Each getter makes a native read of all relays and tests one bit.
-				if ((uint) ((uint) getRelays() &(uint)OptoRelaySelect.Num0) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num0) > 0) return true;
 				else return false;
 			}
 			set 
@@ -131,7 +131,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num1) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num1) > 0) return true;
 				else return false;
 			}
 			set 
@@ -144,7 +144,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num2) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num2) > 0) return true;
 				else return false;
 			}
 			set 
@@ -157,7 +157,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num3) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num3) > 0) return true;
 				else return false;
 			}
 			set 
@@ -170,7 +170,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num4) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num4) > 0) return true;
 				else return false;
 			}
 			set 
@@ -183,7 +183,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num5) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num5) > 0) return true;
 				else return false;
 			}
 			set 
@@ -196,7 +196,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num6) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num6) > 0) return true;
 				else return false;
 			}
 			set 
@@ -209,7 +209,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num7) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num7) > 0) return true;
 				else return false;
 			}
 			set 
@@ -222,7 +222,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num8) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num8) > 0) return true;
 				else return false;
 			}
 			set 
@@ -235,7 +235,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num9) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num9) > 0) return true;
 				else return false;
 			}
 			set 
@@ -248,7 +248,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num10) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num10) > 0) return true;
 				else return false;
 			}
 			set 
@@ -261,7 +261,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num11) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num11) > 0) return true;
 				else return false;
 			}
 			set 
@@ -274,7 +274,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num12) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num12) > 0) return true;
 				else return false;
 			}
 			set 
@@ -287,7 +287,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num13) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num13) > 0) return true;
 				else return false;
 			}
 			set 
@@ -300,7 +300,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num14) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num14) > 0) return true;
 				else return false;
 			}
 			set 
@@ -313,7 +313,7 @@ namespace Intermec.Device.IO
 		{
 			get
 			{
-				if ((uint) ((uint)getRelays() &(uint)OptoRelaySelect.Num15) > 0) return true;
+				if (((uint)getRelays() & (uint)OptoRelaySelect.Num15) > 0) return true;
 				else return false;
 			}
 			set 
@@ -481,7 +481,7 @@ namespace Intermec.Device.IO
 			// The changed mask is read and discarded; the poll thread is the only place that acts
 			// on changes.
 			ITCGetAllOpto (ref pwOptoMask, ref pwChangedMask);				
-			if ((uint) ((uint) pwOptoMask &(uint)optoRelaySelect) > 0)
+			if (((uint)pwOptoMask & (uint)optoRelaySelect) > 0)
 			{
 				return true;
 			}
@@ -698,7 +698,7 @@ namespace Intermec.Device.IO
 				hr.hResult = -1047461840;
                 // OPTO_DLL_NOT_LOADED is not a severity-3 code, so this setter does not throw; the
                 // hr.hResult assignment above does.
-                SdkResultCode = (int)NativeSdkError.OPTO_DLL_NOT_LOADED;
+                SdkResultCode = NativeSdkError.OPTO_DLL_NOT_LOADED;
 			}
 			fileinfo = new FileInfo ("\\windows\\windrvr6.dll");
 			if (fileinfo.Exists)
