@@ -15,7 +15,7 @@ namespace Intermec.Device.Audio
         [Description("If set to 'true', error conditions will generate exceptions (including Intermec.Device.Audio.AudioToneException's). Otherwise, a non-zero error code is returned for which a message string can be accessed using the LastResultMessage property.")]
         public bool EnableExceptions { set { } }
         public void Dispose() {}
-        protected override void Dispose(bool d) { }
+        protected override void Dispose(bool disposing) { }
         public bool IsSupported { get; }
         public ToneVolume CurrentVolume { set { } }
         public int PhysicalVolume { set { } }
@@ -56,7 +56,7 @@ namespace Intermec.Device.Audio
         public bool EnableExceptions { set { } }
         public PolyToneVolume CurrentVolume { set { } }
         public void Dispose() {}
-        protected override void Dispose(bool d) { }
+        protected override void Dispose(bool disposing) { }
     }
 }
 
@@ -106,14 +106,14 @@ namespace Intermec.Device.IO
         /// on the Opto values.
         /// </summary>
         public event OptoConnectionEventHandler OptoConnection { add { } remove { } }
-        protected override void Dispose(bool d) { }
+        protected override void Dispose(bool disposing) { }
         /// <summary>
         /// A ushort holds exactly sixteen bits, one for each of the sixteen relay outputs, so all
         /// relays are set in a single call.
         /// </summary>
-        public void SetAllRelays(ushort d) { }
+        public void SetAllRelays(ushort iAllRelays) { }
     }
 
-    public delegate void OptoChangeEventHandler(object p0, OptoChangeEventArgs p1);
-    public delegate void OptoConnectionEventHandler(object p0, OptoConnectionEventArgs p1);
+    public delegate void OptoChangeEventHandler(object sender, OptoChangeEventArgs oece);
+    public delegate void OptoConnectionEventHandler(object sender, OptoConnectionEventArgs ococe);
 }
