@@ -45,11 +45,7 @@ namespace Honeywell.Mobility.Communication.Serial
 		{
 		}
 
-		/// <summary>
-		/// The parameter names "pUnused", "zero" and "junk" are kept as declared. Callers must
-		/// still supply every argument.
-		/// </summary>
-		public static void DeviceIoControl(int handle, int controlCode, string data, int size, ref int pUnused, int zero, ref int ticks, byte[] junk)
+		public static void DeviceIoControl(int handle, int controlCode, string inBuffer, int inBufferSize, ref int pOutBuffer, int outBufferSize, ref int pBytesReturned, byte[] overlapped)
 		{
 		}
 

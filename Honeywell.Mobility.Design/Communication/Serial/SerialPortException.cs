@@ -15,7 +15,7 @@ namespace Honeywell.Mobility.Communication.Serial
 		/// <summary>
 		/// This overload also carries the inner exception that caused the failure.
 		/// </summary>
-		public SerialPortException(int errCode, MethodId methodname, string errMsg, Exception ex)
+		public SerialPortException(int errCode, MethodId methodId, string errMsg, Exception ex)
 		{
 		}
 

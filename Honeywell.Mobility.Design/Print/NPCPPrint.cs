@@ -18,7 +18,7 @@ namespace Honeywell.Mobility.Print
 				}
 			}
 
-			public delegate void NPCPWarningHandler(Object sendor, NPCPWarningArgs e);
+			public delegate void NPCPWarningHandler(Object sender, NPCPWarningArgs e);
 
 			public static event NPCPWarningHandler NPCPWarningEvent
 			{
