@@ -6,7 +6,7 @@ using Microsoft.CompactFramework.Design;
 namespace Honeywell.Mobility.Device
 {
 	/// <summary>
-	/// A .NET Compact Framework erconversiton of the Windows CE keyboard remapping library.
+	/// A .NET Compact Framework conversion of the Windows CE keyboard remapping library.
 	/// This library allows a programmer to remap the function of each key on the keyboard
 	/// including ON, SCAN, and all others via a rich set of API entry points.
 	/// </summary> 
