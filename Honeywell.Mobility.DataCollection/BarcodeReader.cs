@@ -54,7 +54,7 @@ namespace Honeywell.Mobility.DataCollection
         private BarcodeReadErrorEventArgs bcErrArgs = null;
         
         private bool postReadStatus;
-        private bool scannerEanbleStatus;
+        private bool scannerEnableStatus;
         
         /// <summary> States a port can be set to</summary>
         public enum PortState
@@ -188,9 +188,8 @@ namespace Honeywell.Mobility.DataCollection
                 // still finishing.
                 if (SuccessOpen) BarcodeWorkerThread.Join(1000);            
             }
-            catch(Exception  ex)
+            catch (Exception)
             {
-                string retVal = ex.Message;
             }
 
             Symbology = null;
@@ -219,9 +218,8 @@ namespace Honeywell.Mobility.DataCollection
 
                 base.Dispose(disposing);
             }
-            catch(Exception ex)
+            catch (Exception)
             {
-                string retVal = ex.Message;
             }
 
         }
@@ -283,16 +281,16 @@ namespace Honeywell.Mobility.DataCollection
                 try
                 {
                     System.Text.StringBuilder SymbologyName;
-                    int SymbologyNameMaxLight = 300;
-                    SymbologyName = new System.Text.StringBuilder(SymbologyNameMaxLight);
+                    int SymbologyNameMaxLength = 300;
+                    SymbologyName = new System.Text.StringBuilder(SymbologyNameMaxLength);
 
                     System.Text.StringBuilder PortName;
-                    int PortNameMaxLight = 200;
-                    PortName = new System.Text.StringBuilder(PortNameMaxLight);
+                    int PortNameMaxLength = 200;
+                    PortName = new System.Text.StringBuilder(PortNameMaxLength);
 
                     System.Text.StringBuilder DeviceTyp;
-                    int DeviceTypMaxLight = 200;
-                    DeviceTyp = new System.Text.StringBuilder(DeviceTypMaxLight);
+                    int DeviceTypMaxLength = 200;
+                    DeviceTyp = new System.Text.StringBuilder(DeviceTypMaxLength);
 
                     DllImportWrapper.ITCSCAN_GetScannedDataValues(objBarcode, BCDataBuffer,
                        ref BytesInBuffer, ref DataType, ref SymbologyId, SymbologyName, ref PortId, PortName, DeviceTyp);
@@ -322,16 +320,14 @@ namespace Honeywell.Mobility.DataCollection
                                 bcrFormsCtrl.Invoke(new EventHandler(this.BarcodeReadEvent));
                             }
 
-                            catch (Exception ex)
+                            catch (Exception)
                             {
-                                string temp = ex.Message;
                             }
                         }
                     }                    
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string temp = ex.Message;
                 }
             }
         }
@@ -354,16 +350,16 @@ namespace Honeywell.Mobility.DataCollection
             unsafe
             {
                 System.Text.StringBuilder PortName;
-                int PortNameMaxLight = 100;
-                PortName = new System.Text.StringBuilder(PortNameMaxLight);
+                int PortNameMaxLength = 100;
+                PortName = new System.Text.StringBuilder(PortNameMaxLength);
 
                 System.Text.StringBuilder PortDeviceTyp;
-                int PortDeviceTypMaxLight = 100;
-                PortDeviceTyp = new System.Text.StringBuilder(PortDeviceTypMaxLight);
+                int PortDeviceTypMaxLength = 100;
+                PortDeviceTyp = new System.Text.StringBuilder(PortDeviceTypMaxLength);
 
                 System.Text.StringBuilder PortStateName;
-                int PortStateNameMaxLight = 100;
-                PortStateName = new System.Text.StringBuilder(PortStateNameMaxLight);
+                int PortStateNameMaxLength = 100;
+                PortStateName = new System.Text.StringBuilder(PortStateNameMaxLength);
 
                 // The fixed locals can be passed by address because they live on this thread's
                 // stack.
@@ -390,16 +386,14 @@ namespace Honeywell.Mobility.DataCollection
                                     bcrFormsCtrl.Invoke(new EventHandler(this.ScannerNotifyEvent));
                                 }
 
-                                catch (Exception ex)
+                                catch (Exception)
                                 {
-                                    string temp = ex.Message;
                                 }
                             }
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string temp = ex.Message;
                     }
                 }
             }
@@ -447,13 +441,11 @@ namespace Honeywell.Mobility.DataCollection
                     // dropped.
                     bcrFormsCtrl.Invoke(new EventHandler(this.BarcodeReadErrorEventInfo));
                 }
-                catch (ArgumentException ex)
+                catch (ArgumentException)
                 {
-                    string temp = ex.Message;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string temp = ex.Message;
                 }
             }
         }
@@ -500,14 +492,14 @@ namespace Honeywell.Mobility.DataCollection
                 if ((!SuccessOpen) || barCalledDispose)
                     MyHelper.BCResult = (int)CustomDllErrorValues.NO_INIT_OR_DISPOSING;
 
-                scannerEanbleStatus = false;
+                scannerEnableStatus = false;
                 int retValue = 0;
                 ReadConfigInfo(bcrInstanceHandle, 0x70, 0x41, ref retValue);
                 if (retValue == 1)
-                    scannerEanbleStatus = true;
+                    scannerEnableStatus = true;
 
 
-                return scannerEanbleStatus;
+                return scannerEnableStatus;
             }
             set
             {
@@ -594,9 +586,9 @@ namespace Honeywell.Mobility.DataCollection
         {
             // States must be 1 to 3, matching PortState. Out-of-range values only trigger a check
             // here; the native call still runs.
-            if (portState > 3 || portState < 1)
+            if (portState > (int)PortState.Inoperative || portState < (int)PortState.Disabled)
             {
-                MyHelper.TestValues(portState, 1, 3, "SetPortState");
+                MyHelper.TestValues(portState, (int)PortState.Disabled, (int)PortState.Inoperative, "SetPortState");
             }
 
             int retBCResult = -1;
@@ -617,12 +609,12 @@ namespace Honeywell.Mobility.DataCollection
         public int GetPortState(int portID, ref int stateID, ref string portState)
         {
             int retBCResult = -1;
-            System.Text.StringBuilder ZpePortState = new StringBuilder(255);
+            System.Text.StringBuilder PortStateBuffer = new StringBuilder(255);
 
             // portState is left unchanged on failure, so callers should check the return value.
-            retBCResult = DllImportWrapper.ITCSCAN_GetPortStateString(bcrInstanceHandle, portID, ref stateID, ZpePortState);
-            if (retBCResult == 0)
-                portState = ZpePortState.ToString();
+            retBCResult = DllImportWrapper.ITCSCAN_GetPortStateString(bcrInstanceHandle, portID, ref stateID, PortStateBuffer);
+            if (retBCResult == SUCCESS)
+                portState = PortStateBuffer.ToString();
             else
                 MyHelper.BCResult = retBCResult;
 
@@ -681,11 +673,11 @@ namespace Honeywell.Mobility.DataCollection
         public int GetPortDeviceType(int PortID, ref string DeviceType)
         {
             int retBCResult = -1;
-            System.Text.StringBuilder ZpeDeviceType = new StringBuilder(255);
+            System.Text.StringBuilder DeviceTypeBuffer = new StringBuilder(255);
 
-            retBCResult = DllImportWrapper.ITCSCAN_GetPortDeviceType(bcrInstanceHandle, PortID, ZpeDeviceType);
-            if (retBCResult == 0)
-                DeviceType = ZpeDeviceType.ToString();
+            retBCResult = DllImportWrapper.ITCSCAN_GetPortDeviceType(bcrInstanceHandle, PortID, DeviceTypeBuffer);
+            if (retBCResult == SUCCESS)
+                DeviceType = DeviceTypeBuffer.ToString();
 
             return retBCResult;
         }
@@ -700,11 +692,11 @@ namespace Honeywell.Mobility.DataCollection
         public int GetPortName(int PortID, ref string PortName)
         {
             int retBCResult = -1;
-            System.Text.StringBuilder ZpePortName = new StringBuilder(255);
+            System.Text.StringBuilder PortNameBuffer = new StringBuilder(255);
 
-            retBCResult = DllImportWrapper.ITCSCAN_GetPortName(bcrInstanceHandle, PortID, ZpePortName);
-            if (retBCResult == 0)
-                PortName = ZpePortName.ToString();
+            retBCResult = DllImportWrapper.ITCSCAN_GetPortName(bcrInstanceHandle, PortID, PortNameBuffer);
+            if (retBCResult == SUCCESS)
+                PortName = PortNameBuffer.ToString();
 
             return retBCResult;
         }
@@ -719,9 +711,9 @@ namespace Honeywell.Mobility.DataCollection
         public int SetPortDeviceType(int PortID, string DeviceType)
         {
             int retBCResult = -1;
-            System.Text.StringBuilder ZpeDeviceType = new StringBuilder(DeviceType);
+            System.Text.StringBuilder DeviceTypeBuffer = new StringBuilder(DeviceType);
 
-            retBCResult = DllImportWrapper.ITCSCAN_SetPortDeviceType(bcrInstanceHandle, PortID, ZpeDeviceType);
+            retBCResult = DllImportWrapper.ITCSCAN_SetPortDeviceType(bcrInstanceHandle, PortID, DeviceTypeBuffer);
             MyHelper.BCResult = retBCResult;
 
             return retBCResult;
@@ -769,7 +761,7 @@ namespace Honeywell.Mobility.DataCollection
             MyHelper.BCResult = DllImportWrapper.ITCSCAN_GetConfigInfo(pHandle, GetCommand, CommandSize, retBuffer, ref retBufferSize);
             // The reply echoes GID and FID, and the value is read from byte 2; the other bytes of
             // the 10-byte reply are ignored.
-            retValue = (int)retBuffer[2];
+            retValue = retBuffer[2];
         }
 
         /// <summary>
@@ -833,10 +825,8 @@ namespace Honeywell.Mobility.DataCollection
             SetCommand[2] = 0;
             SetCommand[3] = (byte)strValueLen;
 
-            byte[] strValue = new byte[strValueLen];
-            // GetBytes returns a new array, and ASCII gives one byte per character, so the length
-            // matches strValueLen.
-            strValue = Encoding.ASCII.GetBytes(InStrValue);
+            // ASCII gives one byte per character, so the length matches strValueLen.
+            byte[] strValue = Encoding.ASCII.GetBytes(InStrValue);
             strValue.CopyTo(SetCommand, 4);
 
             MyHelper.BCResult = DllImportWrapper.ITCSCAN_SetConfigInfo(pHandle, SetCommand, CommandSize);
@@ -866,7 +856,7 @@ namespace Honeywell.Mobility.DataCollection
             MyHelper.BCResult = DllImportWrapper.ITCSCAN_GetConfigInfo(pHandle, GetCommand, CommandSize, retBuffer, ref retSize);
             // The reply mirrors the write layout: the length is at byte 3 and the text starts at
             // byte 4, read from a 200-byte buffer.
-            strValueLen = (int)retBuffer[3];
+            strValueLen = retBuffer[3];
             retString = Encoding.ASCII.GetString(retBuffer, 4, strValueLen);
         }
         #endregion
