@@ -131,34 +131,34 @@ namespace Honeywell.Mobility.DataCollection
         /// Static, so it takes an explicit handle instead of using a reader instance. The body is
         /// empty.
         /// </summary>
-        public static void WriteConfigInfo(int handle, byte symbologyId, byte parameter, byte value)
+        public static void WriteConfigInfo(int pHandle, byte GID, byte FID, byte InValue)
         {
         }
         /// <summary>
         /// The ref value is left as the caller passed it.
         /// </summary>
-        public static void ReadConfigInfo(int handle, byte symbologyId, byte parameter, ref int value)
+        public static void ReadConfigInfo(int pHandle, byte GID, byte FID, ref int retValue)
         {
         }
-        public static void WriteConfigInfoTwoBytes(int handle, byte symbologyId, byte parameter, byte value, byte section)
+        public static void WriteConfigInfoTwoBytes(int pHandle, byte GID, byte FID, byte InValue1, byte InValue2)
         {
         }
         /// <summary>
         /// Neither the buffer nor the length is written, so callers must not rely on their output.
         /// </summary>
-        public static void ReadConfigInfo(int handle, byte symbologyId, byte parameter, byte[] buffer, ref int length)
+        public static void ReadConfigInfo(int pHandle, byte GID, byte FID, byte[] retBuffer, ref int retBufferSize)
         {
         }
-        public static void WriteConfigInfoString(int handle, byte symbologyId, byte parameter, string value)
+        public static void WriteConfigInfoString(int pHandle, byte GID, byte FID, string InStrValue)
         {
         }
         /// <summary>
         /// The ref string is left unchanged.
         /// </summary>
-        public static void ReadConfigInfoString(int handle, byte symbologyId, byte parameter, ref string value)
+        public static void ReadConfigInfoString(int pHandle, byte GID, byte FID, ref string retString)
         {
         }
-        public static void WriteStatusCommand(int handle, byte symbologyId, byte command, byte value)
+        public static void WriteStatusCommand(int pHandle, byte GID, byte FID, byte InValue)
         {
         }
     }
