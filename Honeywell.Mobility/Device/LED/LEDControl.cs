@@ -50,11 +50,8 @@ namespace Honeywell.Mobility.Device.LED
 
             // Each buffer is one byte because the native call writes a single byte value into each
             // array.
-            byte[] temp = new byte[1];
-            AtvPeriod = temp;
-
-            byte[] temp2 = new byte[1];
-            Blink = temp2;
+            AtvPeriod = new byte[1];
+            Blink = new byte[1];
 
 
 			//Get the LED Status

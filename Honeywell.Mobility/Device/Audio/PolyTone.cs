@@ -171,7 +171,7 @@ namespace Honeywell.Mobility.Device.Audio
 				}
 				else
 				{
-					_LastResultMessage = string.Format("Missing audio library or associated dependents.");
+					_LastResultMessage = "Missing audio library or associated dependents.";
 					throw new AudioToneException(NativeSdkError.ITC_ERROR, _LastResultMessage);
 				}
 	
@@ -351,7 +351,7 @@ namespace Honeywell.Mobility.Device.Audio
 			{
 				if( true == IsPlayable )
 				{
-					if( (Tone.VOLUME.MUTE != _CurrentVolume) && ( 0 != (int)_CurrentVolume ) ) 
+					if( (Tone.VOLUME.MUTE != _CurrentVolume) && ( Tone.VOLUME.OFF != _CurrentVolume ) ) 
 					{
                         foreach (Tone T in ToneList)
                         {

@@ -131,8 +131,8 @@ namespace Honeywell.Mobility.Device.Audio
 			private static int _LOUD = GetLoudVolume();
 			private static int _MAX = GetVeryLoudVolume();
 			private static int _ON = 0x11111111;
-			private static int _MUTE = 0x11111112;
-			private static int _UNMUTE = 0x11111113;
+			private static int _MUTE = (int)VOLUME.MUTE;
+			private static int _UNMUTE = (int)VOLUME.UNMUTE;
 			private static int _CURRENT_CFG_VOL = s_Lib.DeviceConfigVolume;
 		};
 
@@ -412,7 +412,7 @@ namespace Honeywell.Mobility.Device.Audio
 		internal VOLUME PhysicalToEnumVolume(int In)
 		{			
 			VOLUME Vol;
-            int Parm = FilterVolume(In);
+            int FilteredVol = FilterVolume(In);
 
             // The lower-bound test uses the raw input, so any value at or below the device minimum
             // maps to OFF.
@@ -421,23 +421,23 @@ namespace Honeywell.Mobility.Device.Audio
                 Vol = VOLUME.OFF;
             }
 			else
-            if( DEVICE_VOLUME.VERY_LOUD > 4 )
+            if( DEVICE_VOLUME.VERY_LOUD > (int)VOLUME.VERY_LOUD )
 			{
-                if (Parm <= DEVICE_VOLUME.LOW)
+                if (FilteredVol <= DEVICE_VOLUME.LOW)
 				{
 					Vol = VOLUME.LOW;
 				}
-                else if (Parm <= DEVICE_VOLUME.NORMAL)
+                else if (FilteredVol <= DEVICE_VOLUME.NORMAL)
 				{
 					Vol = VOLUME.NORMAL;
 				}
-                else if (Parm <= DEVICE_VOLUME.LOUD)
+                else if (FilteredVol <= DEVICE_VOLUME.LOUD)
 				{
 					Vol = VOLUME.LOUD;
 				}
 				else
                 {
-                    if (Parm <= DEVICE_VOLUME.VERY_LOUD)
+                    if (FilteredVol <= DEVICE_VOLUME.VERY_LOUD)
 					{
 						Vol = VOLUME.VERY_LOUD;
 					}
@@ -450,7 +450,7 @@ namespace Honeywell.Mobility.Device.Audio
 			else
 			{
 				// On a scale of 0..4 the physical value is used directly as the enum value.
-				Vol = (VOLUME)Parm;
+				Vol = (VOLUME)FilteredVol;
 			}
 			return Vol;
 		}
@@ -468,7 +468,7 @@ namespace Honeywell.Mobility.Device.Audio
             //
             // Silence the tone if In is a negative # input.
             //
-            if ((int)In < (int)VOLUME.OFF)
+            if (In < VOLUME.OFF)
                 InLocal = VOLUME.OFF;
 
             int PhysVol;
@@ -531,11 +531,11 @@ namespace Honeywell.Mobility.Device.Audio
 			}
 
 			// MUTE and UNMUTE are also above VERY_LOUD and are clamped to it here.
-			if ((int)In > (int)VOLUME.VERY_LOUD)
+			if (In > VOLUME.VERY_LOUD)
 			{
 				return VOLUME.VERY_LOUD;
 			}
-			else if ((int)In < (int)VOLUME.OFF)
+			else if (In < VOLUME.OFF)
 			{
 				return VOLUME.OFF;
 			}
@@ -657,7 +657,7 @@ namespace Honeywell.Mobility.Device.Audio
 			}
 			else
 			{
-				return 0;
+				return (int)VOLUME.OFF;
 			}
 		}
 
@@ -683,7 +683,7 @@ namespace Honeywell.Mobility.Device.Audio
 			}
 			else
 			{
-				return 1;
+				return (int)VOLUME.LOW;
 			}
 		}
 
@@ -696,7 +696,7 @@ namespace Honeywell.Mobility.Device.Audio
 			}
 			else
 			{
-				return 2;
+				return (int)VOLUME.NORMAL;
 			}
 		}
 
@@ -709,7 +709,7 @@ namespace Honeywell.Mobility.Device.Audio
 			}
 			else
 			{
-				return 3;
+				return (int)VOLUME.LOUD;
 			}
 		}
 
@@ -827,7 +827,7 @@ namespace Honeywell.Mobility.Device.Audio
 
 			// A volume of OFF marks the tone silent for good; Play then only waits, even if the
 			// volume is raised later.
-			if( (int)_CurrentVolume == 0 )
+			if( VOLUME.OFF == _CurrentVolume )
 			{
 				_Type = TONE_TYPE.SILENT;
 			}
@@ -842,7 +842,7 @@ namespace Honeywell.Mobility.Device.Audio
 			CurrentVolume = Vol;
 
 
-			if( (int)_CurrentVolume == 0 )
+			if( VOLUME.OFF == _CurrentVolume )
 			{
 				_Type = TONE_TYPE.SILENT;
 			}
@@ -928,7 +928,7 @@ namespace Honeywell.Mobility.Device.Audio
 		{						
 			// A silent or muted tone still blocks for the requested time, which keeps the timing
 			// of a sequence the same.
-			if ((TONE_TYPE.SILENT == _Type) || (0 == (int)_CurrentVolume) ||
+			if ((TONE_TYPE.SILENT == _Type) || (VOLUME.OFF == _CurrentVolume) ||
 				(VOLUME.MUTE == _CurrentVolume))
 			{
 				Rest(Duration);
@@ -958,7 +958,7 @@ namespace Honeywell.Mobility.Device.Audio
 						
 			// These overloads test the Vol argument rather than the stored volume, so passing an
 			// audible level plays even while the tone is muted.
-			if( (TONE_TYPE.SILENT == _Type) || (0 == (int)Vol) ||
+			if( (TONE_TYPE.SILENT == _Type) || (VOLUME.OFF == Vol) ||
 				(VOLUME.MUTE == Vol))
 			{
 				Rest();
@@ -966,10 +966,10 @@ namespace Honeywell.Mobility.Device.Audio
 			else
 			{				
 				// A Vol argument applies only to this call and does not change the stored volume.
-				int V = EnumToPhysicalVolume(Vol);
-				if (-1 == V)
-					V = _PhysicalVolume;
-				SdkResultCode = ItcGenerateTone(FilterPitch(Pitch), _CurrentDuration, V);
+				int PhysVol = EnumToPhysicalVolume(Vol);
+				if (-1 == PhysVol)
+					PhysVol = _PhysicalVolume;
+				SdkResultCode = ItcGenerateTone(FilterPitch(Pitch), _CurrentDuration, PhysVol);
 			}
 
 			return SdkResultCode;
@@ -985,16 +985,16 @@ namespace Honeywell.Mobility.Device.Audio
 		/// <returns></returns>
 		public int Play(VOLUME Vol)
 		{
-			if( (TONE_TYPE.SILENT == _Type) || (0 == (int)Vol) || (VOLUME.MUTE == Vol))
+			if( (TONE_TYPE.SILENT == _Type) || (VOLUME.OFF == Vol) || (VOLUME.MUTE == Vol))
 			{
 				Rest();
 			}
 			else
 			{				
-				int V = EnumToPhysicalVolume(Vol);
-				if (-1 == V)
-					V = _PhysicalVolume;
-                SdkResultCode = ItcGenerateTone(_CurrentPitch, _CurrentDuration, V);
+				int PhysVol = EnumToPhysicalVolume(Vol);
+				if (-1 == PhysVol)
+					PhysVol = _PhysicalVolume;
+                SdkResultCode = ItcGenerateTone(_CurrentPitch, _CurrentDuration, PhysVol);
 			}
 			return SdkResultCode;
 		}
@@ -1011,7 +1011,7 @@ namespace Honeywell.Mobility.Device.Audio
 		/// <returns></returns>
 		public int Play(int Pitch)
 		{						
-			if( (TONE_TYPE.SILENT == _Type) || (0 == (int)_CurrentVolume) ||
+			if( (TONE_TYPE.SILENT == _Type) || (VOLUME.OFF == _CurrentVolume) ||
 				(VOLUME.MUTE == _CurrentVolume))
 			{
 				Rest();
@@ -1032,7 +1032,7 @@ namespace Honeywell.Mobility.Device.Audio
         /// <returns></returns>
 		public int Play()
 		{							
-			if( (TONE_TYPE.SILENT == _Type) || (0 == (int)_CurrentVolume) ||
+			if( (TONE_TYPE.SILENT == _Type) || (VOLUME.OFF == _CurrentVolume) ||
 				(VOLUME.MUTE == _CurrentVolume))
 			{
 				Rest();
@@ -1111,11 +1111,11 @@ namespace Honeywell.Mobility.Device.Audio
 			// MUTE is a rest, as in the instance Play methods.
 			if (VOLUME.MUTE == Vol)
 				return Pause(Duration);
-			int V = EnumToPhysicalVolume(Vol);
-			if (-1 == V)
-				V = DEVICE_VOLUME.VERY_LOUD;
+			int PhysVol = EnumToPhysicalVolume(Vol);
+			if (-1 == PhysVol)
+				PhysVol = DEVICE_VOLUME.VERY_LOUD;
 
-            return TestSdkResultCode(s_Lib.ItcGenerateTone(FilterPitch(Pitch), FilterDuration(Duration), V));
+            return TestSdkResultCode(s_Lib.ItcGenerateTone(FilterPitch(Pitch), FilterDuration(Duration), PhysVol));
 		}
 
 
