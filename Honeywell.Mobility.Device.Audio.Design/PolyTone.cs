@@ -56,7 +56,7 @@ namespace Honeywell.Mobility.Device.Audio
 		{		
 		}
 
-		protected override void Dispose(bool d)
+		protected override void Dispose(bool disposing)
 		{	
 		}
 		#endregion // METHODS

@@ -100,7 +100,7 @@ namespace Honeywell.Mobility.Device.Audio
 		/// Empty override, so disposing through Component releases nothing held by this design-time
 		/// class.
 		/// </summary>
-		protected override void Dispose(bool d)
+		protected override void Dispose(bool disposing)
 		{
 		}
 		#endregion // METHODS
