@@ -112,14 +112,14 @@ namespace Honeywell.Mobility.Print
                 {
                     // A malformed document is reported as a configuration error, with the
                     // XmlException kept as the inner exception.
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Unexpected Error", e);
+                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Unexpected Error", e);
                 }
                 else
                 {
                     // Any other failure becomes a generic system error without an inner exception.
                     // This includes FormatException or OverflowException from the numeric Parse
                     // calls, for example ErrNo="70000" overflowing UInt16.
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.SYSTEM_ERROR, unchecked((int)(0x8000FFFF)), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Unexpected Error");
+                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.SYSTEM_ERROR, CommunicationEngineException.E_UNEXPECTED, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Unexpected Error");
                 }
 
             }
@@ -387,7 +387,7 @@ namespace Honeywell.Mobility.Print
 
                 if (errStr != null)
                 {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  " + errStr);
+                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  " + errStr);
                 }
             }
         }
@@ -471,7 +471,7 @@ namespace Honeywell.Mobility.Print
                 // empty list.
                 if (msgs.Count == 0)
                 {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find " + section + " element.");
+                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find " + section + " element.");
                 }
 
             }
@@ -597,7 +597,7 @@ namespace Honeywell.Mobility.Print
                 // As with notifications, the count includes entries already in the caller's list.
                 if (statusMsgs.Count == 0)
                 {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find " + section + " element.");
+                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find " + section + " element.");
                 }
 
             }
@@ -615,7 +615,7 @@ namespace Honeywell.Mobility.Print
             // configuration error rather than an I/O exception.
             if (!System.IO.File.Exists(fileName))
             {
-                throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find " + fileName + ".");
+                throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find " + fileName + ".");
             }
 
             // The new reader is handed back through the ref parameter, so the caller owns it and
@@ -637,7 +637,7 @@ namespace Honeywell.Mobility.Print
 
                     if ((xtrReader.NodeType != XmlNodeType.Text) || (xtrReader.Value.IndexOf(FORMATVERSION) < 0))
                     {
-                        throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find FormatVersion = 1.0 text.");
+                        throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find FormatVersion = 1.0 text.");
                     }
                 }
             }
@@ -645,7 +645,7 @@ namespace Honeywell.Mobility.Print
             {
                 // A file without a LinePrinterConfig element is rejected before any printer data
                 // is read.
-                throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find LinePrinterConfig element.");
+                throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  Can't find LinePrinterConfig element.");
             }
         }
 
@@ -900,7 +900,7 @@ namespace Honeywell.Mobility.Print
 
             if (errStr != null)
             {
-                throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  " + errStr);
+                throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.CommunicationEngine, "UNKNOWN", "Missing or bad XML file.  " + errStr);
             }
 
         }
@@ -964,7 +964,7 @@ namespace Honeywell.Mobility.Print
 
                 if (!System.IO.File.Exists(FileName))
                 {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.EnumeratePrinters, "EnumeratePrinters", "Missing or bad XML file.");
+                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.EnumeratePrinters, "EnumeratePrinters", "Missing or bad XML file.");
                 }
 
                 xtrReader = new XmlTextReader(FileName);
@@ -980,7 +980,7 @@ namespace Honeywell.Mobility.Print
                 // EOF after the search means the root element was never reached.
                 if (xtrReader.EOF)
                 {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.EnumeratePrinters, "EnumeratePrinters", "Missing or bad XML file.");
+                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.EnumeratePrinters, "EnumeratePrinters", "Missing or bad XML file.");
                 }
 
                 // This empty loop body only advances the reader until the Printers start tag is
@@ -991,7 +991,7 @@ namespace Honeywell.Mobility.Print
 
                 if (xtrReader.EOF)
                 {
-                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.EnumeratePrinters, "EnumeratePrinters", "Missing or bad XML file.");
+                    throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.EnumeratePrinters, "EnumeratePrinters", "Missing or bad XML file.");
                 }
 
                 int index = 0;
@@ -1009,7 +1009,7 @@ namespace Honeywell.Mobility.Print
                     {
                         if (index >= storedDisplayNames.GetLength(0))
                         {
-                            throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, unchecked((int)0x80040502), CommunicationEngine.MethodIdentification.EnumeratePrinters, "EnumeratePrinters", "Missing or bad XML file. To many printers.");
+                            throw new CommunicationEngineException(CommunicationEngineException.ErrorTypes.CONFIG_ERROR, CommunicationEngineException.ERROR_INVALIDXML, CommunicationEngine.MethodIdentification.EnumeratePrinters, "EnumeratePrinters", "Missing or bad XML file. To many printers.");
                         }
                         storedDisplayNames[index, 0] = xtrReader.Name;
                         // MoveToAttribute moves the reader onto the attribute when it is found.

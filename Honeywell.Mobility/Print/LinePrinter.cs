@@ -642,10 +642,10 @@ namespace Honeywell.Mobility.Print
                     // example, a footer that writes two lines with WriteLn moves lineNumber from 0
                     // to 2, so footerLines becomes 2. lineNumber is then put back, so the real
                     // page still starts at line 0.
-                    uint tl = lineNumber;
+                    uint savedLineNumber = lineNumber;
                     FireFooterEvent();
-                    footerLines = lineNumber - tl;
-                    lineNumber = tl;
+                    footerLines = lineNumber - savedLineNumber;
+                    lineNumber = savedLineNumber;
                     // This must be cleared before any real output. While it is set, every NewLine
                     // throws its buffer away.
                     bBitBucket = false;
@@ -1687,10 +1687,10 @@ namespace Honeywell.Mobility.Print
 				{
 					case OrphanMode.OM_BOTTOM:
 						// Pad down so the block ends on the last line above the footer. For
-						// example, PrintableLines 60, footerLines 3 and NumLines 5 give cl = 53,
+						// example, PrintableLines 60, footerLines 3 and NumLines 5 give blockStartLine = 53,
 						// so the block fills lines 53 to 57, and 57 is 60 - 3.
-						uint cl = CommEng.PrintableLines - footerLines - NumLines + 1;
-						while (lineNumber < cl)
+						uint blockStartLine = CommEng.PrintableLines - footerLines - NumLines + 1;
+						while (lineNumber < blockStartLine)
 							NewLine();
 						break;
 					case OrphanMode.OM_CURRENT:

@@ -115,10 +115,10 @@ namespace Honeywell.Mobility.Print
         internal uint GetNumber()
         {
             uint numValue = 0;
-            string strDummy = this.GetStr();
+            string strValue = this.GetStr();
             // An empty value reads as 0; any non-numeric or negative text makes UInt32.Parse
             // throw.
-            if (strDummy.Length > 0)
+            if (strValue.Length > 0)
             {
                 numValue = UInt32.Parse(this.GetStr());
             }
