@@ -456,10 +456,10 @@ namespace Intermec.Device
                 float Yaw = 0;
                 // This is a fresh read on each property access. Only GSL_NO_ERROR yields data; any other
                 // status throws SensorException with the status name.
-                GSLwrapper.retvals RetVal = GSLwrapper.ITCGetOrientation( ref Roll, ref Pitch, ref Yaw );
+                GSLwrapper.retvals RetVal = GSLwrapper.ITCGetOrientation( ref Pitch, ref Roll, ref Yaw );
                 if ( RetVal ==  GSLwrapper.retvals.GSL_NO_ERROR )
                 {
-                    return new OrientationData( Pitch, Roll, Yaw ) ;
+                    return new OrientationData( Roll, Pitch, Yaw ) ;
                 }
                 throw new SensorException("Error getting Orientation data " + RetVal.ToString()) ;
             }
@@ -802,7 +802,7 @@ namespace Intermec.Device
                 }
                 set
                 {
-                    uint El = 0;
+                    uint EnableValue = 0;
                     // The library is called only when the requested state differs from the cached
                     // one, so setting the same value does nothing. The cache comes from
                     // construction, so changes made through a Sensor constructor are not seen
@@ -811,9 +811,9 @@ namespace Intermec.Device
                     {
                         if(value)
                         {
-                            El = 1 ;
+                            EnableValue = 1 ;
                         }
-                        GSLwrapper.EnableSensor( _CapabilityID, El ) ;
+                        GSLwrapper.EnableSensor( _CapabilityID, EnableValue ) ;
                         // The cache is updated whether or not EnableSensor succeeded, because its
                         // result is not checked.
                         _Enabled = value ;
