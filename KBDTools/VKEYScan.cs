@@ -361,11 +361,9 @@ namespace KBDTools
 			// Only the scan column of the probe matters here. The leading 0 is a placeholder.
 			int key = Array.BinarySearch<int[]>(scans, new int[] { 0, scanCode }, new ScanComparer());
 			if (key < 0) return 0x00;
-			int scan2VkBase = scans[key][0];
 			// Every virtual key in the table is below 256, so the mask never drops bits for
 			// existing rows.
-			byte scan2Vk = (byte)(scan2VkBase & 0xFF);
-			return scan2Vk;
+			return (byte)(scans[key][0] & 0xFF);
 		}
 	}
 }
