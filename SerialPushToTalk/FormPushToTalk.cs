@@ -387,9 +387,9 @@ namespace SerialPushToTalk
             if (!string.IsNullOrEmpty(pushToTalkPort))
             {
                 Helpers.LogInfo(string.Format("PPT port to monitor is {0}", pushToTalkPort));
-                Helpers.LogInfo(string.Format("PortStateMonitor is running"));
+                Helpers.LogInfo("PortStateMonitor is running");
                 AddToList(string.Format("PPT port to monitor is {0}", pushToTalkPort), FormPushToTalk.DisplayLogLevel.INFO);
-                AddToList(string.Format("PortStateMonitor is running"), FormPushToTalk.DisplayLogLevel.INFO);
+                AddToList("PortStateMonitor is running", FormPushToTalk.DisplayLogLevel.INFO);
                 while (KeepPortMonitorGoing)
                 {
                     try
@@ -418,13 +418,13 @@ namespace SerialPushToTalk
                             // sets it to null on undock, so redocking reopens it.
                             if (this.port == null)
                             {
-                                Helpers.LogInfo(string.Format("PortStateMonitor - port is null, a new one will be created"));
+                                Helpers.LogInfo("PortStateMonitor - port is null, a new one will be created");
                                 // The port is built on the UI thread, so its event handlers belong
                                 // to that thread. The delay before opening (2000 ms by default)
                                 // stalls the UI for that long.
                                 this.Invoke(new MethodInvoker(InitalisePortAndMonitor));
                                 AddToList("Waiting for InitalisePortAndMonitor", FormPushToTalk.DisplayLogLevel.DEBUG);
-                                Helpers.LogDebug(string.Format("autoEvent.WaitOne() in Main Thread"));
+                                Helpers.LogDebug("autoEvent.WaitOne() in Main Thread");
                                 // The monitor thread blocks here until InitalisePortAndMonitor,
                                 // run on the UI thread above, calls autoEvent.Set(). Every path
                                 // through that method ends in a Set, whether the unit is undocked,
@@ -435,7 +435,7 @@ namespace SerialPushToTalk
                             }
                             else
                             {
-                                Helpers.LogDebug(string.Format("PortStateMonitor - PTT com Port is already open"));
+                                Helpers.LogDebug("PortStateMonitor - PTT com Port is already open");
                             }
                         }
                         else if (this.port.IsOpen)
@@ -572,7 +572,7 @@ namespace SerialPushToTalk
             if (!unitIsDocked)
             {
                 NotifyRemovedFromCradle();
-                Helpers.LogDebug(string.Format("autoEvent.set() in InitalisePortAndMonitor () TOC "));
+                Helpers.LogDebug("autoEvent.set() in InitalisePortAndMonitor () TOC ");
                 // The monitor thread is waiting on this event, so it must be set even when
                 // undocked.
                 autoEvent.Set();
@@ -580,13 +580,13 @@ namespace SerialPushToTalk
             else
             {
 
-                Helpers.LogDebug(string.Format("Checking for COM port in InitalisePortAndMonitor"));
+                Helpers.LogDebug("Checking for COM port in InitalisePortAndMonitor");
                 bool pptPortExists = ComPortExists(pushToTalkPort);
                 if (!pptPortExists)
                 {
                     Helpers.LogInfo(string.Format("PPT Com {0} did not exist on first check. Will return from InitalisePortAndMonitor and try again shortly", pushToTalkPort));
                     AddToList(string.Format("PPT Com {0} did not exist on first check.", pushToTalkPort), FormPushToTalk.DisplayLogLevel.INFO);
-                    Helpers.LogDebug(string.Format("autoEvent.set() in InitalisePortAndMonitor () TOC after first PTT check"));
+                    Helpers.LogDebug("autoEvent.set() in InitalisePortAndMonitor () TOC after first PTT check");
                     autoEvent.Set();
                 }
                 else
@@ -597,7 +597,7 @@ namespace SerialPushToTalk
                     Thread.Sleep(this.delayToOpenPttPortInMilliSeconds);
 
                     //make sure the PTT port exists                    
-                    Helpers.LogDebug(string.Format("Checking for PTT COM port again in InitalisePortAndMonitor"));
+                    Helpers.LogDebug("Checking for PTT COM port again in InitalisePortAndMonitor");
                     pptPortExists = ComPortExists(pushToTalkPort);
 
                     Helpers.LogDebug(string.Format(" In InitalisePortAndMonitor -> port is null : {0}. PPT port exists : {1}",this.port == null, pptPortExists));
@@ -608,40 +608,40 @@ namespace SerialPushToTalk
                     {
                         try
                         {
-                            Helpers.LogDebug(string.Format(" BasicPortSettings bps = GetPortSettings()"));
+                            Helpers.LogDebug(" BasicPortSettings bps = GetPortSettings()");
                             BasicPortSettings bps = GetPortSettings();
-                            Helpers.LogDebug(string.Format(" this.port = new Port(pushToTalkPort, bps)"));
+                            Helpers.LogDebug(" this.port = new Port(pushToTalkPort, bps)");
                             this.port = new Port(pushToTalkPort, bps);
 
-                            Helpers.LogDebug(string.Format("this.port.CTSChange += new Port.CommChangeEvent(port_CTSChange)"));
+                            Helpers.LogDebug("this.port.CTSChange += new Port.CommChangeEvent(port_CTSChange)");
                             this.port.CTSChange += new Port.CommChangeEvent(port_CTSChange);
 
-                            Helpers.LogDebug(string.Format("this.port.DataReceived += new Port.CommEvent(port_DataReceived)"));
+                            Helpers.LogDebug("this.port.DataReceived += new Port.CommEvent(port_DataReceived)");
                             this.port.DataReceived += new Port.CommEvent(port_DataReceived);
 
-                            Helpers.LogDebug(string.Format("this.port.DSRChange += new Port.CommChangeEvent(port_DSRChange)"));
+                            Helpers.LogDebug("this.port.DSRChange += new Port.CommChangeEvent(port_DSRChange)");
                             this.port.DSRChange += new Port.CommChangeEvent(port_DSRChange);
 
-                            Helpers.LogDebug(string.Format("this.port.FlagCharReceived += new Port.CommEvent(port_FlagCharReceived)"));
+                            Helpers.LogDebug("this.port.FlagCharReceived += new Port.CommEvent(port_FlagCharReceived)");
                             this.port.FlagCharReceived += new Port.CommEvent(port_FlagCharReceived);
 
-                            Helpers.LogDebug(string.Format("this.port.OnError += new Port.CommErrorEvent(port_OnError)"));
+                            Helpers.LogDebug("this.port.OnError += new Port.CommErrorEvent(port_OnError)");
                             this.port.OnError += new Port.CommErrorEvent(port_OnError);
 
-                            Helpers.LogDebug(string.Format("this.port.PowerEvent += new Port.CommEvent(port_PowerEvent)"));
+                            Helpers.LogDebug("this.port.PowerEvent += new Port.CommEvent(port_PowerEvent)");
                             this.port.PowerEvent += new Port.CommEvent(port_PowerEvent);
 
-                            Helpers.LogDebug(string.Format("this.port.RLSDChange += new Port.CommChangeEvent(port_RLSDChange)"));
+                            Helpers.LogDebug("this.port.RLSDChange += new Port.CommChangeEvent(port_RLSDChange)");
                             this.port.RLSDChange += new Port.CommChangeEvent(port_RLSDChange);
 
-                            Helpers.LogDebug(string.Format("this.port.TxDone += new Port.CommEvent(port_TxDone)"));
+                            Helpers.LogDebug("this.port.TxDone += new Port.CommEvent(port_TxDone)");
                             this.port.TxDone += new Port.CommEvent(port_TxDone);
 
 
-                            Helpers.LogDebug(string.Format("this.port.Open()"));
+                            Helpers.LogDebug("this.port.Open()");
                             this.port.Open();
 
-                            Helpers.LogDebug(string.Format("this.port.IsOpen"));
+                            Helpers.LogDebug("this.port.IsOpen");
                             if (this.port.IsOpen)
                             {
                                 AddToList(string.Format(" {0} is open and waiting", this.port.PortName), FormPushToTalk.DisplayLogLevel.INFO);
@@ -651,7 +651,7 @@ namespace SerialPushToTalk
                                 // Device is ready, set labels etc
                                 dockScreenStatus = "Ready";
 
-                                Helpers.LogDebug(string.Format("this.labelDockStatus.Invoke(new MethodInvoker(UpdateDockScreenStatus))"));
+                                Helpers.LogDebug("this.labelDockStatus.Invoke(new MethodInvoker(UpdateDockScreenStatus))");
                                 this.labelDockStatus.Invoke(new MethodInvoker(UpdateDockScreenStatus));
 
                             }
@@ -672,7 +672,7 @@ namespace SerialPushToTalk
                         this.AddToList(" PPT Port not available", FormPushToTalk.DisplayLogLevel.DEBUG);
                         Helpers.LogInfo(" PPT Port is still not available. ");
                     }
-                    Helpers.LogDebug(string.Format("autoEvent.set() in InitalisePortAndMonitor () EOC "));
+                    Helpers.LogDebug("autoEvent.set() in InitalisePortAndMonitor () EOC ");
                     // This signals the waiting monitor thread whatever the outcome above.
                     autoEvent.Set();
                 }
@@ -684,11 +684,11 @@ namespace SerialPushToTalk
 
         private BasicPortSettings GetPortSettings() 
         {
-            Helpers.LogDebug(string.Format("bps = new BasicPortSettings()"));
+            Helpers.LogDebug("bps = new BasicPortSettings()");
             bps = new BasicPortSettings();
 
 
-            Helpers.LogDebug(string.Format("Setting Baud, Byte, Parity and Stop bits"));
+            Helpers.LogDebug("Setting Baud, Byte, Parity and Stop bits");
             // Serial settings are parsed case-insensitively from strings. A missing or unknown
             // value throws, and the caller's catch reports a retry.
             bps.BaudRate = (BaudRates)Enum.Parse(typeof(BaudRates), appSettingsReader.GetValue("BaudRate", typeof(string)).ToString(), true);
@@ -856,7 +856,7 @@ namespace SerialPushToTalk
         private void NotifyRemovedFromCradle() 
         {
             dockScreenStatus = "Unit removed from dock";
-            Helpers.LogDebug(string.Format("Unit removed from dock"));
+            Helpers.LogDebug("Unit removed from dock");
             labelDockStatus.Invoke(new MethodInvoker(UpdateDockScreenStatus)); 
         }
 
@@ -872,29 +872,29 @@ namespace SerialPushToTalk
 
         private void ShutdownPort() 
         {
-            Helpers.LogDebug(string.Format("ShutdownPort"));
+            Helpers.LogDebug("ShutdownPort");
 
             if (this.port != null)
             {
-                Helpers.LogDebug(string.Format("Port is not null"));
+                Helpers.LogDebug("Port is not null");
 
                 try
                 {
                     if (this.port.IsOpen)
                     {
-                        Helpers.LogDebug(string.Format("Port is still open...unhooking events"));
+                        Helpers.LogDebug("Port is still open...unhooking events");
                         //Unsubscribe from serial port events
 
                         UnhookSerialEventHandlers();
 
-                        Helpers.LogDebug(string.Format("Now closing ports"));
+                        Helpers.LogDebug("Now closing ports");
                         this.port.Close();
-                        Helpers.LogDebug(string.Format("Closed called"));
+                        Helpers.LogDebug("Closed called");
                     }
                     // The port is dropped even when it was not open, so the next docked poll
                     // builds a fresh one.
                     this.port = null;
-                    Helpers.LogDebug(string.Format("Port is now closed and null"));
+                    Helpers.LogDebug("Port is now closed and null");
                 }
                 catch (Exception e)
                 {
@@ -903,7 +903,7 @@ namespace SerialPushToTalk
             }
             else
             {
-                Helpers.LogDebug(string.Format("Port was null - shutdown not required"));
+                Helpers.LogDebug("Port was null - shutdown not required");
 
             }
         }
@@ -1187,8 +1187,7 @@ namespace SerialPushToTalk
 
         private string[] GetAvailablePorts()
         {
-            string[] portNames = SerialPort.GetPortNames();
-            return portNames;
+            return SerialPort.GetPortNames();
 
         }
 
