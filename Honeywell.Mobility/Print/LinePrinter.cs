@@ -343,7 +343,7 @@ namespace Honeywell.Mobility.Print
 		/// <summary>
 		/// Sets whether we are still printing.
 		/// </summary>
-		private static void SetstillPrinting(bool val)
+		private static void SetStillPrinting(bool val)
 		{
 			// The engine's flag and this class's copy are set together, so both layers stop
 			// writing at the same moment.
@@ -612,7 +612,7 @@ namespace Honeywell.Mobility.Print
                 bBitBucket = false;
                 noRecurse = false;
                 bStarted = true;
-                LinePrinter.SetstillPrinting(true);
+                LinePrinter.SetStillPrinting(true);
                 currentFontType = FontTypeFlags.FT_NORMAL;
                 currentFontStyle = FontStyleFlags.FS_NORMAL;
                 currentFontEffect = FontEffectFlags.FE_NORMAL;
@@ -666,7 +666,7 @@ namespace Honeywell.Mobility.Print
                 // A failed open leaves no job: the port is released, and Close, with no job
                 // started, drops the shared engine and the NPCP subscription.
                 bStarted = false;
-                LinePrinter.SetstillPrinting(false);
+                LinePrinter.SetStillPrinting(false);
                 try { CommEng.ClosePort(); } catch (Exception) { }
                 Close();
                 throw (errret);
@@ -742,7 +742,7 @@ namespace Honeywell.Mobility.Print
 				}
 				bStarted = false;
 
-				LinePrinter.SetstillPrinting(false);
+				LinePrinter.SetStillPrinting(false);
 			}	// End of main try
 
 			//Catch any exception errors and store them for later
@@ -2061,7 +2061,7 @@ namespace Honeywell.Mobility.Print
 		public void Cancel()
 		{
 			// Stop printing...
-			LinePrinter.SetstillPrinting(false);
+			LinePrinter.SetStillPrinting(false);
 			// Send cancel message...
 			FireStatusMessageEvent(StatusMessageTypes.SM_USERCANCEL);
 		}	// End of method Cancel
@@ -2108,7 +2108,7 @@ namespace Honeywell.Mobility.Print
 			try
 			{
 				// Stop printing...
-				LinePrinter.SetstillPrinting(false);
+				LinePrinter.SetStillPrinting(false);
 				// Send cancel message...
 				FireStatusMessageEvent(StatusMessageTypes.SM_CANCEL);
 			}	// End of main try
